@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.Data.OleDb;
 using MySql.Data.MySqlClient;
-using CoreCSNG;
 
 namespace elronex
 {
