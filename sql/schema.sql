@@ -2169,11 +2169,11 @@ CREATE TABLE EST_OBROTY (
   wart_pdu_nk DECIMAL(15,2) NOT NULL DEFAULT 0,
   wart_um_po DECIMAL(15,2) NOT NULL DEFAULT 0,
   wart_um_po_nk DECIMAL(15,2) NOT NULL DEFAULT 0,
-  zmiana_wart VARCHAR(100) NOT NULL DEFAULT '',
-  zmiana_wart_pdu VARCHAR(100) NOT NULL DEFAULT '',
-  zmiana_wart_pdu_nk VARCHAR(100) NOT NULL DEFAULT '',
-  zmiana_um VARCHAR(100) NOT NULL DEFAULT '',
-  zmiana_um_nk VARCHAR(100) NOT NULL DEFAULT '',
+  zmiana_wart DECIMAL(15,2) NOT NULL DEFAULT 0,
+  zmiana_wart_pdu DECIMAL(15,2) NOT NULL DEFAULT 0,
+  zmiana_wart_pdu_nk DECIMAL(15,2) NOT NULL DEFAULT 0,
+  zmiana_um DECIMAL(15,2) NOT NULL DEFAULT 0,
+  zmiana_um_nk DECIMAL(15,2) NOT NULL DEFAULT 0,
   opis TEXT NULL
 ) DEFAULT CHARSET=utf8mb4;
 
