@@ -258,9 +258,9 @@ namespace elronex
 
                         pracownik = Convert.ToInt32(dr1["pracownik"]);
                         prac_2 = Convert.ToInt32(dr1["prac_2"]);
-                        prac_3 = Convert.ToInt32(dr1["prac_2"]);
-                        prac_4 = Convert.ToInt32(dr1["prac_2"]);
-                        prac_5 = Convert.ToInt32(dr1["prac_2"]);
+                        prac_3 = Convert.ToInt32(dr1["prac_3"]);
+                        prac_4 = Convert.ToInt32(dr1["prac_4"]);
+                        prac_5 = Convert.ToInt32(dr1["prac_5"]);
 
                         ind = Convert.ToInt32(dr1["indeks"]);
                         string prm = "@r" + i + "_";
