@@ -460,11 +460,9 @@ namespace elronex {
                                     sql = sql + cena_p.ToString().Replace(",", ".") + ", '" + waluta_p + "', " + rabat_p.ToString() + ", " + cena_w.ToString().Replace(",", ".") + ", '" + waluta_w + "', " + rabat_w.ToString() + ", " + cena_z.ToString().Replace(",", ".") + ", '" + waluta_z + "', " + rabat_z.ToString() + ", " + cena_min.ToString().Replace(",", ".") + ", 'PLN', ";
                                     sql = sql + "'" + stat_um + "', '" + num_um + "', '" + dat_um + "', '" + typ_fak + "', '" + blok_rw + "', '" + lokal + "', ";
                                     sql = sql + "'" + gwar_start.ToShortDateString() + "', '" + gwar_term.ToShortDateString() + "', " + gwar_km.ToString() + ", '" + gwar_info + "', '" + ass_term.ToShortDateString() + "', '" + ass_un + "', " + odbiorca.ToString() + ", " + wlasciciel.ToString() + ", " + babka.ToString() + ", ";
-                                    // time_rej and time_upd both receive ewid_poj (MinValue), and
-                                    // both employee columns receive 0. The source time_rej,
-                                    // time_upd and the owner values read above do not reach these
-                                    // columns.
-                                    sql = sql + "'" + ewid_poj + "', 0, 'SPS', '" + ewid_poj + "', 0, '" + zapis_1 + "', '" + ewid_time.ToString() + "', " + ewid_prac.ToString() + ", ";
+                                    // time_rej and time_upd come from the source row; both
+                                    // employee columns receive 0.
+                                    sql = sql + "'" + time_rej.ToString() + "', 0, 'SPS', '" + time_upd.ToString() + "', 0, '" + zapis_1 + "', '" + ewid_time.ToString() + "', " + ewid_prac.ToString() + ", ";
                                     sql = sql + "'" + ewid_stat + "', '" + ewid_akt + "', '" + ewid_start.ToString() + "', " + ewid_licz1.ToString() + ", " + ewid_prac1.ToString() + ", '" + ewid_stop.ToString() + "', " + ewid_licz2.ToString() + ", " + ewid_prac2.ToString() + ", ";
                                     sql = sql + wart_wyp.ToString().Replace(",", ".") + ", '" + waluta_ww + "', " + czynsz_wyp.ToString().Replace(",", ".") + ", '" + waluta_cw + "')";
 
@@ -843,7 +841,7 @@ namespace elronex {
                                         sql = sql + rabat.ToString().Replace(",", ".") + ", '" + forma + "', " + zaplacono.ToString().Replace(",", ".") + ", '" + dnia.ToShortDateString() + "', " + oddzial.ToString() + ", '" + status + "', " + faktura.ToString() + ", " + rok.ToString() + ", '" + opis + "', '" + opis_dod + "', ";
                                         sql = sql + "'" + time_rej.ToString() + "', " + prac_rej.ToString() + ", " + pracownik.ToString() + ", '" + user + "', '', 'PL', 0, 0, 0, '" + inf_dod + "', '', '" + kat_1 + "', '" + kat_2 + "', '" + fisk + "', ";
                                         sql = sql + "'" + dokument_k + "', '" + z_dnia.ToShortDateString() + "', " + zal_kwt_pln.ToString().Replace(",", ".") + ", " + zal_vat_pln.ToString().Replace(",", ".") + ", " + zal_proc.ToString() + ", " + zal_kwt.ToString().Replace(",", ".") + ", " + zal_vat.ToString().Replace(",", ".") + ", '" + zal_fak + "', '" + unia + "', 0, 0, ";
-                                        sql = sql + "'" + typ_spr + "', '" + typ_zak + "', '" + pods_kor + "', '" + uzywany + "', '" + konto_ban + "', '" + dok_head + "', '" + dok_foot + "', '" + dok_sklad + "', " + pozycja.ToString() + ", '')";
+                                        sql = sql + "'" + typ_spr + "', '" + typ_zak + "', '" + pods_kor + "', '" + uzywany + "', '" + konto_ban + "', '" + dok_head + "', '" + dok_foot + "', '" + dok_sklad + "', " + pozycja.ToString() + ", '" + komentarz + "')";
 
                                         //Pomiń przecinek dla ostatniego elementu zbioru
                                         if (j < rl - 1 && ic < (rc - 1)) { sql = sql + ", "; }

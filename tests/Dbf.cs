@@ -30,6 +30,39 @@ namespace cvtransfer.Tests
             File.WriteAllBytes(Path.Combine(dir, dbc), new byte[0]);
         }
 
+        /// <summary>Wiersz z par nazwa, wartość; pola pominięte są puste, para "*", true usuwa wiersz.</summary>
+        public static Dictionary<string, object> W(params object[] pary)
+        {
+            var w = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i + 1 < pary.Length; i += 2)
+                w[(string)pary[i]] = pary[i + 1];
+            return w;
+        }
+
+        /// <summary>Tabela z wierszami podanymi jako pary nazwa, wartość (zob. W).</summary>
+        public static void TabelaW(string dir, string nazwa, string pola, params Dictionary<string, object>[] wiersze)
+        {
+            var nazwy = new List<string>();
+            foreach (string p in pola.Split(';'))
+                nazwy.Add(p.Trim().Split(' ')[0]);
+            var w = new List<object[]>();
+            foreach (var d in wiersze)
+            {
+                foreach (string k in d.Keys)
+                    if (k != "*" && !nazwy.Exists(n => string.Equals(n, k, StringComparison.OrdinalIgnoreCase)))
+                        throw new ArgumentException("Pole " + k + " nie należy do " + nazwa);
+                var r = new List<object>();
+                if (d.ContainsKey("*")) r.Add(Usuniety);
+                foreach (string n in nazwy)
+                {
+                    object v;
+                    r.Add(d.TryGetValue(n, out v) ? v : null);
+                }
+                w.Add(r.ToArray());
+            }
+            Tabela(dir, nazwa, pola, w.ToArray());
+        }
+
         /// <summary>
         /// Pola w postaci "nazwa C(20); kwota N(12,2); data D; czas T; opis M; flaga L; ile I".
         /// Wiersz zaczynający się od Usuniety jest zapisany jako usunięty. null to pusta wartość.
