@@ -1842,7 +1842,7 @@ namespace elronex
                                                         sql += "(" + mg.ToString() + ", " + decval3.ToString().Replace(",", ".") + ", " + decval2.ToString().Replace(",", ".") + ", " + dcval1.ToString().Replace(",", ".") + ", ";
                                                         sql += "'PLN', 1, '', '" + dtm3.ToShortDateString() + "', " + decval3.ToString().Replace(",", ".") + ", " + decval2.ToString().Replace(",", ".") + ", " + dcval1.ToString().Replace(",", ".") + ", " + decval.ToString().Replace(",", ".") + ", ";
                                                         sql += "'" + dtm3.ToShortDateString() + "', " + l_par1.ToString() + ", 0, '" + kstr + "', '" + kstr1 + "', '" + kstr2 + "', '" + dtm4.ToShortDateString() + "', ";
-                                                        sql += n_num.ToString() + ", '" + dtm2.ToString() + "', 0, '', '" + kstr9 + "', '" + kstra + "', '" + kstrb + "', '" + kstrc + "', '" + kstrd + "', '" + kstre + "', '" + kstrf + "', '" + kstr8 + "', " + n_zlc.ToString() + ", " + n_ser.ToString() + ", " + n_pzy.ToString() + ")";
+                                                        sql += n_num.ToString() + ", '" + dtm2.ToString() + "', 0, '', '" + kstr9 + "', '" + kstra + "', '" + kstrb + "', '" + kstrc + "', '" + kstrd + "', '" + kstre + "', '" + kstrf + "', '" + kstr8 + "', " + n_pzy.ToString() + ", " + n_zlc.ToString() + ", " + n_ser.ToString() + ")";
 
                                                         if ((f1 < (tot - 1)) && (f2 < (c_rowR - 1))) { sql += ", "; }
                                                     }
@@ -2481,9 +2481,9 @@ namespace elronex
                                             // gives "07".
                                             ns_gwk = (ni_gw).ToString("00");
                                             // Rows are added to a single INSERT. The first row
-                                            // opens without a comma and each later row opens with
-                                            // ", (".
-                                            if (s_row == 0) { sql += "("; }
+                                            // sent opens without a comma and each later row opens
+                                            // with ", (".
+                                            if (sql.EndsWith("VALUES ")) { sql += "("; }
                                             else
                                             { sql += ", ("; }
                                             sql += ni_kh.ToString() + ", '" + ns_gwk + "', '" + ns_gwo + "', '" + ns_gwn + "', ";
@@ -2495,7 +2495,7 @@ namespace elronex
                                             if ((s_row % 10) == 0) { Console.Write("."); }
                                         }
                                     }
-                                    if (c_row > 0)
+                                    if (sql.EndsWith(")"))
                                     {
                                         sqlcm = new MySqlCommand(sql, sqlc);
                                         try { sqlcm.ExecuteNonQuery(); }
