@@ -51,6 +51,14 @@ namespace cvtransfer.Tests
             }
         }
 
+        /// <summary>Transfer programu z folderu danych; kończy się powodzeniem i bez błędów SQL (ERR).</summary>
+        public static string Transfer(string program, string db, string dir, string dni, string tryb)
+        {
+            string o = Run("", Host, db, User, Pass, program, dir, dni, "T", tryb);
+            Assert.True(o.Contains("Transfer " + program + " zakończony") && !o.Contains("ERR"), o);
+            return o;
+        }
+
         /// <summary>Tworzy pustą bazę o podanej nazwie i wczytuje do niej sql/schema.sql.</summary>
         public static string NewDatabase(string name)
         {
@@ -72,6 +80,15 @@ namespace cvtransfer.Tests
             c.Open();
             return c;
         }
+
+        /// <summary>Data sprzed podanej liczby dni jako rrrr-MM-dd.</summary>
+        public static string D(int dni) { return DateTime.Today.AddDays(-dni).ToString("yyyy-MM-dd"); }
+
+        /// <summary>Data sprzed podanej liczby dni z godziną.</summary>
+        public static string T(int dni, string godz) { return D(dni) + " " + godz; }
+
+        /// <summary>Pierwsza wartość wyniku zapytania jako tekst.</summary>
+        public static string S(string db, string sql) { return Convert.ToString(Scalar(db, sql)); }
 
         public static object Scalar(string db, string sql)
         {

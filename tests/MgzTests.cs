@@ -1,14 +1,12 @@
 using System;
 using System.IO;
 using Xunit;
+using static cvtransfer.Tests.Cv;
 
 namespace cvtransfer.Tests
 {
     public class MgzTests
     {
-        static string D(int dni) { return DateTime.Today.AddDays(-dni).ToString("yyyy-MM-dd"); }
-        static string T(int dni, string godz) { return D(dni) + " " + godz; }
-        static string S(string db, string sql) { return Convert.ToString(Cv.Scalar(db, sql)); }
 
         const string PolaKontr = "kod N(6,0); strefa N(3,0); przydzial N(4,0); vip N(1,0); nazwa C(60); nazwa_1 C(60); nazwa_2 C(60); nazwa_3 C(60); nazwa_4 C(60); info C(254); archiw C(1); nip C(20); nip_0 C(20); "
             + "kod_bis C(20); kod_lit C(20); status C(1); kraj C(2); ext_id C(20); system C(10); system_opr C(10); dost_plat C(10); dost_gwar C(10); bank_3 C(40); bank_2 C(40); time_rej T; time_upd T; data_opr D; dost_spos C(3)";
@@ -152,9 +150,7 @@ namespace cvtransfer.Tests
         static string Uruchom(string db, string dir, string tryb)
         {
             Cv.Exec(db, "INSERT INTO CV_PRA (kod, old_kod_dr, old_kod_mc, old_kod_pr) VALUES (31, 90, 91, 3)");
-            string o = Cv.Run("", Cv.Host, db, Cv.User, Cv.Pass, "MGZ", dir, "30", "T", tryb);
-            Assert.True(o.Contains("Transfer MGZ zakończony") && !o.Contains("ERR"), o);
-            return o;
+            return Transfer("MGZ", db, dir, "30", tryb);
         }
 
         [Fact]

@@ -1,20 +1,17 @@
 using System;
 using System.Collections.Generic;
 using Xunit;
+using static cvtransfer.Tests.Cv;
 
 namespace cvtransfer.Tests
 {
     public class PrdKasTests
     {
-        static string D(int dni) { return DateTime.Today.AddDays(-dni).ToString("yyyy-MM-dd"); }
 
-        static string S(string db, string sql) { return Convert.ToString(Cv.Scalar(db, sql)); }
 
         static void Uruchom(string program, string db, string dir, string dni)
         {
-            string o = Cv.Run("", Cv.Host, db, Cv.User, Cv.Pass, program, dir, dni, "T", "23");
-            Assert.Contains("Transfer " + program + " zakończony", o);
-            Assert.DoesNotContain("ERR", o);
+            Transfer(program, db, dir, dni, "23");
         }
 
         const string PolaZlecenia = "zlecenie N(8,0); numer N(8,0); data D; data_start D; status C(1); hidden L; opis M; info C(100); priorytet N(2,0); kontrahent N(8,0); stat_handl C(1); karta_tech C(20); num_zam C(20); time_kon T";

@@ -2,14 +2,12 @@ using System;
 using System.IO;
 using System.Text;
 using Xunit;
+using static cvtransfer.Tests.Cv;
 
 namespace cvtransfer.Tests
 {
     public class SpsTests
     {
-        static string D(int dni) { return DateTime.Today.AddDays(-dni).ToString("yyyy-MM-dd"); }
-        static string T(int dni, string godz) { return D(dni) + " " + godz; }
-        static string S(string db, string sql) { return Convert.ToString(Cv.Scalar(db, sql)); }
 
         const string PolaOdbiorcy = "kod N(9,0); kart_cent N(9,0); ext_id C(20); archiw C(1); nazwa C(100); nazwisko C(40); imie C(40); kod_poczt C(10); miasto C(40); adres C(60); adres_dod C(60); nip C(20); nip_0 C(20); "
             + "telefon C(30); fax C(30); komorka C(30); email C(60); dowod C(20); klient C(1); flota C(1); branza C(20); leasing C(1); nazwisko2 C(40); imie2 C(40); kod_poczt2 C(10); miasto2 C(40); adres2 C(60); "
@@ -107,9 +105,7 @@ namespace cvtransfer.Tests
         static string Uruchom(string db, string dir, string tryb, string dni = "30")
         {
             Cv.Exec(db, "INSERT INTO CV_PRA (kod, old_kod_dr, old_kod_mc, old_kod_pr) VALUES (7, 0, 0, 3)");
-            string o = Cv.Run("", Cv.Host, db, Cv.User, Cv.Pass, "SPS", dir, dni, "T", tryb);
-            Assert.True(o.Contains("Transfer SPS zakończony") && !o.Contains("ERR"), o);
-            return o;
+            return Transfer("SPS", db, dir, dni, tryb);
         }
 
         [Fact]

@@ -1,13 +1,11 @@
 using System;
 using Xunit;
+using static cvtransfer.Tests.Cv;
 
 namespace cvtransfer.Tests
 {
     public class SrvTests
     {
-        static string D(int dni) { return DateTime.Today.AddDays(-dni).ToString("yyyy-MM-dd"); }
-        static string T(int dni, string godz) { return D(dni) + " " + godz; }
-        static string S(string db, string sql) { return Convert.ToString(Cv.Scalar(db, sql)); }
 
         const string PolaOdbiorcy = "kod N(8,0); platnik N(8,0); strefa N(8,0); przydzial N(8,0); termin N(3,0); vip N(1,0); kredyt_1 N(12,2); kredyt_2 N(12,2); rabat N(6,2); rabat_2 N(6,2); nazwa C(60); nazwa_1 C(60); "
             + "nazwa_2 C(60); nazwa_3 C(60); nazwa_4 C(60); nip C(20); nip_0 C(20); kod_bis C(10); kod_lit C(10); status C(10); kraj C(3); ext_id C(20); bank_3 C(40); system C(10); tel_1 C(20); tel_2 C(20); e_mail C(60); "
@@ -109,8 +107,8 @@ namespace cvtransfer.Tests
 
         static string Uruchom(string db, string dir, string tryb)
         {
-            string o = Cv.Run("", Cv.Host, db, Cv.User, Cv.Pass, "SRV", dir, "30", "T", tryb);
-            Assert.True(o.Contains("Transfer SRV zakończony") && !o.Contains("ERR") && !o.Contains("ERO"), o);
+            string o = Transfer("SRV", db, dir, "30", tryb);
+            Assert.DoesNotContain("ERO", o);
             return o;
         }
 
