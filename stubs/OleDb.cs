@@ -47,16 +47,11 @@ namespace System.Data.OleDb
                 return zrodlo;
             if (File.Exists(zrodlo))
                 return Path.GetDirectoryName(Path.GetFullPath(zrodlo));
-            throw new OleDbException("Nie ma bazy danych: " + zrodlo);
+            throw new InvalidOperationException("Nie ma bazy danych: " + zrodlo);
         }
     }
 
-    public class OleDbException : Exception
-    {
-        public OleDbException(string message) : base(message) { }
-    }
-
-    public class OleDbCommand : IDisposable
+    public class OleDbCommand
     {
         public OleDbCommand(string cmdText, OleDbConnection connection)
         {
@@ -72,8 +67,6 @@ namespace System.Data.OleDb
             DataTable t = VfpZapytanie.Wykonaj(CommandText, Connection.Folder());
             return t.Rows.Count > 0 && t.Columns.Count > 0 ? t.Rows[0][0] : DBNull.Value;
         }
-
-        public void Dispose() { }
     }
 
     public class OleDbDataAdapter : IDisposable
@@ -115,7 +108,7 @@ namespace System.Data.OleDb
         {
             string plik = Znajdz(folder, nazwa + ".dbf");
             if (plik == null)
-                throw new OleDbException("Nie ma tabeli: " + nazwa);
+                throw new InvalidOperationException("Nie ma tabeli: " + nazwa);
             byte[] b = File.ReadAllBytes(plik);
             byte wersja = b[0];
             int ile = BitConverter.ToInt32(b, 4);
@@ -260,13 +253,13 @@ namespace System.Data.OleDb
                 if (c == '\'' || c == '"')
                 {
                     j = sql.IndexOf(c, i + 1);
-                    if (j < 0) throw new OleDbException("Niezamknięty tekst: " + sql);
+                    if (j < 0) throw new InvalidOperationException("Niezamknięty tekst: " + sql);
                     j++;
                 }
                 else if (c == '{')
                 {
                     j = sql.IndexOf('}', i) + 1;
-                    if (j <= 0) throw new OleDbException("Niezamknięta data: " + sql);
+                    if (j <= 0) throw new InvalidOperationException("Niezamknięta data: " + sql);
                 }
                 else if (char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == '-' && i + 1 < sql.Length && char.IsDigit(sql[i + 1]))
                 {
@@ -290,7 +283,7 @@ namespace System.Data.OleDb
 
         void Oczekuj(string slowo)
         {
-            if (!Jest(slowo)) throw new OleDbException("Oczekiwano " + slowo + " zamiast '" + Biezacy + "'");
+            if (!Jest(slowo)) throw new InvalidOperationException("Oczekiwano " + slowo + " zamiast '" + Biezacy + "'");
         }
 
         public static DataTable Wykonaj(string sql, string folder)
@@ -331,14 +324,14 @@ namespace System.Data.OleDb
                 do
                 {
                     string k = z.Biezacy.ToLowerInvariant();
-                    if (!t.Columns.Contains(k)) throw new OleDbException("Nie ma kolumny: " + k);
+                    if (!t.Columns.Contains(k)) throw new InvalidOperationException("Nie ma kolumny: " + k);
                     sortuj.Add(k);
                     z.poz++;
                     z.Jest("ASC");
                 } while (z.Jest(","));
             }
             if (z.poz < z.tokeny.Count)
-                throw new OleDbException("Nieznana składnia: " + sql);
+                throw new InvalidOperationException("Nieznana składnia: " + sql);
 
             var wiersze = new List<DataRow>();
             foreach (DataRow w in t.Rows)
@@ -362,7 +355,7 @@ namespace System.Data.OleDb
             var wynik = new DataTable(t.TableName);
             if (max != null)
             {
-                if (!t.Columns.Contains(max)) throw new OleDbException("Nie ma kolumny: " + max);
+                if (!t.Columns.Contains(max)) throw new InvalidOperationException("Nie ma kolumny: " + max);
                 wynik.Columns.Add("max_" + max, t.Columns[max].DataType);
                 object m = DBNull.Value;
                 foreach (DataRow w in wiersze)
@@ -374,7 +367,7 @@ namespace System.Data.OleDb
                 foreach (DataColumn k in t.Columns) kolumny.Add(k.ColumnName);
             foreach (string k in kolumny)
             {
-                if (!t.Columns.Contains(k)) throw new OleDbException("Nie ma kolumny: " + k);
+                if (!t.Columns.Contains(k)) throw new InvalidOperationException("Nie ma kolumny: " + k);
                 wynik.Columns.Add(k, t.Columns[k].DataType);
             }
             foreach (DataRow w in wiersze)
@@ -434,7 +427,7 @@ namespace System.Data.OleDb
                 case ">": return w => Porownaj(lewy(w), prawy(w)) > 0;
                 case ">=": return w => Porownaj(lewy(w), prawy(w)) >= 0;
             }
-            throw new OleDbException("Nieznany operator: " + op);
+            throw new InvalidOperationException("Nieznany operator: " + op);
         }
 
         Func<DataRow, object> Argument(DataTable t)
@@ -453,14 +446,14 @@ namespace System.Data.OleDb
                 DateTime d;
                 if (!DateTime.TryParseExact(v, new[] { "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd H:mm:ss", "yyyy/MM/dd", "yyyy-MM-dd HH:mm" },
                         CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
-                    throw new OleDbException("Zła data: " + s);
+                    throw new InvalidOperationException("Zła data: " + s);
                 return w => d;
             }
             decimal n;
             if (decimal.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out n))
                 return w => n;
             string k = s.ToLowerInvariant();
-            if (!t.Columns.Contains(k)) throw new OleDbException("Nie ma kolumny: " + s);
+            if (!t.Columns.Contains(k)) throw new InvalidOperationException("Nie ma kolumny: " + s);
             return w => w[k];
         }
 
