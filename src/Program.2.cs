@@ -806,7 +806,7 @@ namespace elronex
                 
                 
                 // 20220612 nowa maniera dopasowywania dekretów do faktur
-                sql = @"SELECT * FROM dekrety WHERE num_ewid>ne";
+                sql = @"SELECT * FROM dekrety WHERE num_ewid>" + num_ewid_0;
                 cmd = new OleDbCommand(sql, con);
                 ad.SelectCommand = cmd;
 
