@@ -169,9 +169,6 @@ namespace System.Data.OleDb
             {
                 case 0xC8: return Encoding.GetEncoding(1250);
                 case 0x64: return Encoding.GetEncoding(852);
-                case 0x65: return Encoding.GetEncoding(866);
-                case 0x01: return Encoding.GetEncoding(437);
-                case 0x02: return Encoding.GetEncoding(850);
                 default: return Encoding.GetEncoding(1252);
             }
         }
@@ -218,7 +215,6 @@ namespace System.Data.OleDb
                         return PustaData;
                     return new DateTime(1970, 1, 1).AddDays(dzien - 2440588).AddMilliseconds(ms);
                 case 'M':
-                case 'G':
                     long blok;
                     if (dl == 4)
                         blok = BitConverter.ToInt32(b, p);
@@ -265,7 +261,7 @@ namespace System.Data.OleDb
                 {
                     while (j < sql.Length && (char.IsLetterOrDigit(sql[j]) || sql[j] == '_' || sql[j] == '.')) j++;
                 }
-                else if ((c == '<' || c == '>' || c == '!') && i + 1 < sql.Length && (sql[i + 1] == '=' || c == '<' && sql[i + 1] == '>'))
+                else if ((c == '<' || c == '>') && i + 1 < sql.Length && (sql[i + 1] == '=' || c == '<' && sql[i + 1] == '>'))
                     j = i + 2;
                 tokeny.Add(sql.Substring(i, j - i));
                 i = j;
@@ -327,7 +323,6 @@ namespace System.Data.OleDb
                     if (!t.Columns.Contains(k)) throw new InvalidOperationException("Nie ma kolumny: " + k);
                     sortuj.Add(k);
                     z.poz++;
-                    z.Jest("ASC");
                 } while (z.Jest(","));
             }
             if (z.poz < z.tokeny.Count)
@@ -403,11 +398,6 @@ namespace System.Data.OleDb
 
         Func<DataRow, bool> Czynnik(DataTable t)
         {
-            if (Jest("NOT"))
-            {
-                Func<DataRow, bool> n = Czynnik(t);
-                return w => !n(w);
-            }
             if (Jest("("))
             {
                 Func<DataRow, bool> e = Lub(t);
@@ -420,8 +410,8 @@ namespace System.Data.OleDb
             Func<DataRow, object> prawy = Argument(t);
             switch (op)
             {
-                case "=": case "==": return w => Porownaj(lewy(w), prawy(w)) == 0;
-                case "<>": case "!=": case "#": return w => Porownaj(lewy(w), prawy(w)) != 0;
+                case "=": return w => Porownaj(lewy(w), prawy(w)) == 0;
+                case "<>": return w => Porownaj(lewy(w), prawy(w)) != 0;
                 case "<": return w => Porownaj(lewy(w), prawy(w)) < 0;
                 case "<=": return w => Porownaj(lewy(w), prawy(w)) <= 0;
                 case ">": return w => Porownaj(lewy(w), prawy(w)) > 0;
@@ -442,9 +432,8 @@ namespace System.Data.OleDb
             if (s.StartsWith("{"))
             {
                 string v = s.Trim('{', '}', ' ').TrimStart('^').Trim();
-                if (v.Length == 0) return w => new DateTime(1899, 12, 30);
                 DateTime d;
-                if (!DateTime.TryParseExact(v, new[] { "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd H:mm:ss", "yyyy/MM/dd", "yyyy-MM-dd HH:mm" },
+                if (!DateTime.TryParseExact(v, new[] { "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss" },
                         CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
                     throw new InvalidOperationException("Zła data: " + s);
                 return w => d;
