@@ -1838,6 +1838,7 @@ namespace elronex
                                                         dcvZ = Convert.ToDecimal(dRow["vat_6"]);
                                                         dcva = Convert.ToDecimal(dRow["vat_5"]);
                                                         dcvb = Convert.ToDecimal(dRow["vat_3"]);
+                                                        dcval1 = dcvU + dcvV + dcvW + dcvX + dcvY + dcvZ + dcva + dcvb;
 
                                                         sql += "(" + mg.ToString() + ", " + decval3.ToString().Replace(",", ".") + ", " + decval2.ToString().Replace(",", ".") + ", " + dcval1.ToString().Replace(",", ".") + ", ";
                                                         sql += "'PLN', 1, '', '" + dtm3.ToShortDateString() + "', " + decval3.ToString().Replace(",", ".") + ", " + decval2.ToString().Replace(",", ".") + ", " + dcval1.ToString().Replace(",", ".") + ", " + decval.ToString().Replace(",", ".") + ", ";

@@ -1264,8 +1264,8 @@ namespace elronex {
                                         prac_rej = cv_prac("P", Convert.ToInt32(dr["prac_rej"]));
 
                                         //Fragment instrukcji SQL (dane liczbowe bez apostrofów, dane tekstowe pomiędzy apostrofami)
-                                        sql = sql + "(" + num_ewid.ToString() + ", '" + mag_SPS + "', " + num_ewid.ToString() + ", " + faktura.ToString() + ", '" + time_dok + "', " + odbiorca.ToString() + ", '" + typ_ktr + "', " + kwota.ToString().Replace(",", ".") + ", 'PLN', 1, '', '" + data_rej.ToShortDateString() + "', ";
-                                        sql = sql + kwota.ToString().Replace(",", ".") + ", '" + kierunek + "', 0, '" + data_rej.ToShortDateString() + "', '" + time_rej.ToString() + "', " + prac_rej.ToString() + ", '" + opis + "')";
+                                        sql = sql + "(" + num_ewid.ToString() + ", '" + mag_SPS + "', " + num_ewid.ToString() + ", " + faktura.ToString() + ", '" + time_dok + "', " + odbiorca.ToString() + ", '" + typ_ktr + "', " + kwota.ToString().Replace(",", ".") + ", '" + waluta + "', 1, '', '" + data_rej.ToShortDateString() + "', ";
+                                        sql = sql + kwota_pln.ToString().Replace(",", ".") + ", '" + kierunek + "', 0, '" + data_rej.ToShortDateString() + "', '" + time_rej.ToString() + "', " + prac_rej.ToString() + ", '" + opis + "')";
 
                                         //Pomiń przecinek dla ostatniego elementu zbioru
                                         if (j < rl - 1 && ic < (rc - 1)) { sql = sql + ", "; }

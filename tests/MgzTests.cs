@@ -179,7 +179,7 @@ namespace cvtransfer.Tests
 
             // dokumenty powiązane z rejestrem przez rej_id, VAT pomniejszony o zaliczkę
             Assert.Equal("S:500:1:123.00:27.00,Z:501:2:246.00:0.00", S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', typ_fakt, f.num_ewid, r.num_ewid - 499, f.wartosc, f.vat) ORDER BY typ_fakt) FROM MGZ_FAKTURY f JOIN MGZ_REJESTR r ON r.rej_id=f.rej_id"));
-            Assert.Equal("FV:SRV:2:123:45,PZ::0:0:0", S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', rodzaj, system, pozycja, zlecenie, serwis) ORDER BY num_ewid) FROM MGZ_REJESTR"));
+            Assert.Equal("FV:SRV:2:123:45:27.00:27.00,PZ::0:0:0:46.00:46.00", S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', rodzaj, system, pozycja, zlecenie, serwis, vat, vat_pln) ORDER BY num_ewid) FROM MGZ_REJESTR"));
             Assert.Equal("S:23:90.00:20.70,S:8:50.00:4.00,Z:23:200.00:46.00",
                 S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', v.rodzaj, v.stawka, v.netto, v.vat) ORDER BY v.num_ewid, v.stawka DESC) FROM MGZ_VAT v JOIN MGZ_FAKTURY f ON f.fak_id=v.fak_id AND f.rej_id=v.rej_id"));
             Assert.Equal("500:1001:-2.000:590123", S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', o.num_ewid, o.indeks, o.ilosc, o.seria)) FROM MGZ_OBROTY o JOIN MGZ_REJESTR r ON r.rej_id=o.rej_id"));

@@ -15,7 +15,7 @@ namespace cvtransfer.Tests
             + "regon C(30); podmiot C(1); not_flup C(1); vip N(1,0); zrodlo N(3,0); data_ur D; dw_dat D; pj_dat D; time_rej T; time_upd T; prac_rej N(4,0); prac_upd N(4,0); prac_spso N(4,0); prac_spsd N(4,0); prac_spsc N(4,0); prac_spsu N(4,0)";
         const string PolaPojazdy = "pozycja N(9,0); status C(1); marka C(30); model C(30); wersja C(30); baumuster C(20); rodzaj C(1); rodz_poj C(10); kolor C(20); tapicerka C(20); paliwo C(10); kluczyk C(10); radio C(10); typ_poj C(10); "
             + "klasa C(10); oznaczenie C(20); nadwozie C(20); c_marka C(10); c_model C(10); c_version C(10); c_serie C(10); magazyn C(10); karta_poj C(20); homolog C(20); uzywany C(1); opis C(254); stat_zam C(1); numer_zam C(20); odprawa C(1); "
-            + "nr_podw C(20); nr_siln C(20); nr_rej_pl C(10); wyposaz_1 C(60); wyposaz_2 C(60); nr_komis N(10,0); silnik N(7,1); nacisk_1 N(7,1); nacisk_2 N(7,1); przyczep1 N(7,1); przyczep2 N(7,1); nacisk_osi N(7,1); moc_siln N(7,1); "
+            + "nr_podw C(20); nr_siln C(20); nr_rej_pl C(10); wyposaz_1 C(254); wyposaz_2 C(254); nr_komis N(10,0); silnik N(7,1); nacisk_1 N(7,1); nacisk_2 N(7,1); przyczep1 N(7,1); przyczep2 N(7,1); nacisk_osi N(7,1); moc_siln N(7,1); "
             + "akcyza N(12,2); cena_p N(12,2); cena_w N(12,2); cena_z N(12,2); cena_min N(12,2); wart_wyp N(12,2); czynsz_wyp N(12,2); rok_prod N(4,0); rok_model N(4,0); licznik N(7,0); ciezar N(7,0); dop_lad N(7,0); masa_c N(7,0); "
             + "masa_cz N(7,0); ilosc_m N(2,0); predkosc N(3,0); rabat_p N(3,0); rabat_w N(3,0); rabat_z N(3,0); gwar_km N(7,0); ewid_licz1 N(7,0); ewid_licz2 N(7,0); wlasciciel N(9,0); odbiorca N(9,0); pracownik N(4,0); "
             + "ewid_prac N(4,0); ewid_prac1 N(4,0); ewid_prac2 N(4,0); waluta_p C(3); waluta_w C(3); waluta_z C(3); waluta_ww C(3); waluta_cw C(3); ass_un C(20); stat_um C(1); num_um C(20); typ_fak C(1); blok_rw C(1); lokal C(10); "
@@ -48,6 +48,10 @@ namespace cvtransfer.Tests
             return s.ToString();
         }
 
+        const string Wyposaz1 = "1AT 2FA 3CX 4GF 5KA 6NF 7LP 8QL 9ZE PJ1 PK2 QE3 QH4 RA5 SD6 TC7 UB8 VF9 WL1 XA2";
+        const string Wyposaz2 = "YB3 ZC4 1DE 2EF 3FG 4GH 5HI 6IJ 7JK 8KL";
+        const string Naglowek = "Faktura VAT marża - sprzedaż samochodu używanego zgodnie z art. 120 ustawy o podatku od towarów i usług, procedura";
+
         static string Folder()
         {
             string dir = Dbf.Folder("SPS.DBC");
@@ -57,13 +61,13 @@ namespace cvtransfer.Tests
                 Dbf.W("kod", 11, "kart_cent", 0, "nazwa", "Osoba prywatna", "regon", "85010112345", "podmiot", "T", "not_flup", "N"));
             Dbf.TabelaW(dir, "pojazdy", PolaPojazdy,
                 Dbf.W("pozycja", 1, "status", "S", "marka", "Škoda", "model", "Octavia", "nr_podw", "tmb aa11 z", "nr_siln", "cxs 123", "nr_rej_pl", "kr 123-ab", "nr_komis", 4711, "silnik", 1598.0,
-                    "rok_prod", 2024, "wlasciciel", 10, "odbiorca", 0, "pracownik", 3, "cena_p", 99000.0, "waluta_p", "PLN", "wyposaz_1", "klima radio", "wyposaz_2", "hak",
+                    "rok_prod", 2024, "wlasciciel", 10, "odbiorca", 0, "pracownik", 3, "cena_p", 99000.0, "waluta_p", "PLN", "wyposaz_1", Wyposaz1, "wyposaz_2", Wyposaz2,
                     "time_rej", T(40, "08:30:00"), "time_upd", T(2, "16:00:00"), "start_gwar", D(30)));
             Dbf.TabelaW(dir, "crm", PolaCrm,
                 Dbf.W("time_rej", T(5, "09:00:00"), "termin", D(1), "termin_g", "14:30", "czas", 30, "kontr_cen", 0, "kontrahent", 10, "pracownik", 3, "status", "A", "dotyczy", "Jazda próbna", "tresc", "Klient zainteresowany"));
             Dbf.TabelaW(dir, "rejestr", PolaRejestr,
                 Dbf.W("data", D(10), "num_ewid", 100, "magazyn", "S1", "rodzaj", "FV", "wlasciciel", 10, "kontrahent", 0, "faktura", 55, "rok", DateTime.Today.AddDays(-10).Year, "pracownik", 3,
-                    "wart_n23", 1000.0, "vat_23", 230.0, "wart_n8", 100.0, "vat_8", 8.0, "wart_b", 1338.0, "zaplacono", 1338.0, "waluta", "", "opis", "Sprzedaż Octavii", "klasa", "NOWY", "kontr_kat", "FLOTA",
+                    "wart_n23", 1000.0, "vat_23", 230.0, "wart_n8", 100.0, "vat_8", 8.0, "wart_b", 1338.0, "zaplacono", 1338.0, "waluta", "", "opis", "Sprzedaż Octavii", "dok_head", Naglowek, "klasa", "NOWY", "kontr_kat", "FLOTA",
                     "data_s", D(11), "termin", D(-4), "time_rej", T(10, "11:11:00")),
                 Dbf.W("data", D(9), "num_ewid", 101, "magazyn", "S1", "rodzaj", "PZ", "wlasciciel", 11, "faktura", 7, "wart_n23", 500.0, "vat_23", 115.0, "wart_b", 615.0, "time_rej", T(9, "12:00:00")),
                 Dbf.W("data", D(8), "num_ewid", 102, "magazyn", "S1", "rodzaj", "KP", "wlasciciel", 10, "faktura", 8, "wart_n23", 10.0, "wart_b", 12.3, "time_rej", T(8, "12:00:00")));
@@ -73,6 +77,8 @@ namespace cvtransfer.Tests
             Dbf.TabelaW(dir, "wplaty", PolaWplaty,
                 Dbf.W("data_kp", D(7), "status", "", "num_ewid", 100, "pozycja", 1, "odbiorca", 10, "faktura", 55, "prac_rej", 3, "data_dok", D(7), "data_rej", D(7), "godz_dok", "10:20", "godzina", "10:25",
                     "kwota", 1338.0, "kwota_zl", 1338.0, "waluta", "PLN", "kierunek", "P", "opis", "Wpłata gotówką"),
+                Dbf.W("data_kp", D(7), "status", "", "num_ewid", 110, "pozycja", 1, "odbiorca", 10, "faktura", 56, "prac_rej", 3, "data_dok", D(7), "data_rej", D(7), "godz_dok", "11:00", "godzina", "11:05",
+                    "kwota", 28941.18, "kwota_zl", 123000.0, "waluta", "EUR", "kierunek", "P", "opis", "Przelew w euro"),
                 Dbf.W("data_kp", D(6), "status", "NEW", "num_ewid", 120, "pozycja", 1, "odbiorca", 11, "kart_cent", 7777, "data_dok", D(6), "data_rej", D(6), "godz_dok", "09:00", "godzina", "09:05",
                     "kwota", 1230.0, "kwota_zl", 1230.0, "waluta", "PLN", "kierunek", "P", "stat_old", "", "f_zal_vat", 230.0, "f_zal_proc", 23, "f_zal_nr", 3, "f_zal_rk", 2024, "f_zal_op", "Zaliczka",
                     "f_zal_op_1", "na samochód", "f_zal_op_2", "Octavia", "f_zal_dt", D(6)));
@@ -122,6 +128,10 @@ namespace cvtransfer.Tests
             Assert.Equal("TMBAA11Z|CXS123|KR123AB|0000004711|5010|5010|10|7|" + T(40, "08:30:00") + "|" + T(2, "16:00:00"),
                 S(db, "SELECT CONCAT_WS('|', nr_nadwoz, nr_silnika, nr_rej, nr_komis, wlasciciel, odbiorca, wlc_SPS, pracownik, time_rej, time_upd) FROM SPS_POJAZDY"));
 
+            // wyposażenie z dwóch pól i długi nagłówek faktury zapisane w całości
+            Assert.Equal("1AT,2FA,3CX,4GF,5KA,6NF,7LP,8QL,9ZE,PJ1,PK2,QE3,QH4,RA5,SD6,TC7,UB8,VF9,WL1,XA2YB3,ZC4,1DE,2EF,3FG,4GH,5HI,6IJ,7JK,8KL", S(db, "SELECT wyposazenie FROM SPS_POJAZDY"));
+            Assert.Equal(Naglowek, S(db, "SELECT dok_head FROM SPS_FAKTURY WHERE fak_id=100"));
+
             Assert.Equal("5010|10|7|" + T(1, "14:30:00") + "|Klient zainteresowany", S(db, "SELECT CONCAT_WS('|', kontrahent, ktr_sps, pracownik, termin, tresc) FROM CV_CRM"));
 
             // dokumenty: FV sprzedaż, PZ zakup, KP inny; VAT tylko FV i PZ
@@ -131,7 +141,8 @@ namespace cvtransfer.Tests
             Assert.Equal("100:1.000:1000.00:5010,101:-1.000:500.00:0", S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', fak_id, ilosc, cenar, kontrahent) ORDER BY fak_id) FROM SPS_OBROTY"));
 
             // wpłaty z pustym statusem do SPS_WPLATY, z niepustym (zaliczki) do CV_ZALICZKI
-            Assert.Equal("100|5010|1338.00|" + T(7, "10:20:00") + "|7", S(db, "SELECT CONCAT_WS('|', fak_id, kontrahent, kwota, time_dok, prac_rej) FROM SPS_WPLATY"));
+            Assert.Equal("100|5010|1338.00|PLN|1338.00|" + T(7, "10:20:00") + "|7,110|5010|28941.18|EUR|123000.00|" + T(7, "11:00:00") + "|7",
+                S(db, "SELECT GROUP_CONCAT(CONCAT_WS('|', fak_id, kontrahent, kwota, waluta, kwota_pln, time_dok, prac_rej) ORDER BY fak_id) FROM SPS_WPLATY"));
             Assert.Equal("120|BLK|7777|11|1230.00|230.00|23|3|na samochód\n\rOctavia", S(db, "SELECT CONCAT_WS('|', num_ewid, status, kontrahent, ktr_SPS, kwota, vat, stawka, faktura, opis_oper) FROM CV_ZALICZKI"));
 
             // koszty bez kosztów zleceń serwisowych, przychody jako P

@@ -46,6 +46,8 @@ namespace cvtransfer.Tests
             + "prac_del N(4,0); prac_kon N(4,0); time_upd T; time_akt T; time_del T; time_kon T; status C(1); typ_kontr C(1); dotyczy C(60); zgoda C(1); zgoda_2 C(1); not_flup C(1); poziom C(1); wizyta C(10); "
             + "kontr_kat C(10); klasa_1 C(1); klasa_2 C(1); klasa_3 C(1); klasa_4 C(1); klasa_5 C(1); osoba C(40); tel_osoba C(20); em_osoba C(60); tresc M; tresc_kon M";
 
+        const string OpisDowozu = "Dowóz klienta do pracy i odbiór po naprawie: Kraków, ul. Długa 12 - Wieliczka, ul. Krótka 3; kierowca zabiera kluczyki zapasowe i dowód rejestracyjny pojazdu";
+
         static string Folder()
         {
             string dir = Dbf.Folder("SRV.DBC");
@@ -67,7 +69,7 @@ namespace cvtransfer.Tests
             Dbf.TabelaW(dir, "zlecenia", PolaZlecenia,
                 Dbf.W("zlecenie", 10, "pozycja", 1, "serwis", 0, "licznik", 120000, "wlasciciel", 5, "nabywca", 5, "platnik", 5, "mechanik", 3, "doradca_2", 4, "mistrz", 1003, "rabat", 5.0, "rabat_2", 2.0,
                     "data", D(5), "data_start", D(5), "godz_start", "08:15", "data_stop", D(4), "godz_stop", "16:40", "termin", D(3), "termin_g", "12:00", "nr_rej_pl", "wa 12-345", "status", "Z", "typ_zlec", "N",
-                    "uwagi", "Klient czeka", "data_rej", D(6), "godz_rej", "09:00"),
+                    "uwagi", "Klient czeka", "dtr_opis", OpisDowozu, "data_rej", D(6), "godz_rej", "09:00"),
                 Dbf.W("zlecenie", 1200, "pozycja", 2, "serwis", 2, "wlasciciel", 1500, "data", D(2), "status", "O"));
             Dbf.TabelaW(dir, "zlec_op", PolaLinii + "; kod C(10); opis_bis C(60)",
                 Dbf.W("zlecenie", 10, "pozycja", 1, "licz_porz", 1, "kod", "OL01", "opis_bis", "", "jednostki", 1.5, "stawka", "A", "mechanik", 3, "mech_2", 5, "udzial_2", 40, "doradca", 4, "typ_oper", "",
@@ -101,7 +103,7 @@ namespace cvtransfer.Tests
 
         static void Przygotuj(string db)
         {
-            Cv.Exec(db, "INSERT INTO CV_PRA (kod, old_kod_dr, old_kod_mc, old_kod_pr) VALUES (21, 4, 99, 98), (22, 97, 3, 96), (23, 95, 94, 3), (24, 93, 1003, 92); "
+            Cv.Exec(db, "INSERT INTO CV_PRA (kod, old_kod_dr) VALUES (21, 4); INSERT INTO CV_PRA (kod, old_kod_mc) VALUES (22, 3), (24, 1003); INSERT INTO CV_PRA (kod, old_kod_pr) VALUES (23, 3); "
                 + "INSERT INTO SRV_STAWKI (kod, cenas) VALUES ('0', 100), ('A', 150), ('B', 120)");
         }
 
@@ -130,11 +132,11 @@ namespace cvtransfer.Tests
 
             // zlecenia w oknach po 1000 numerów, pracownicy przez CV_PRA, serwis 0 to 1
             Assert.Equal("10:1:22:21:24:WA12345,1200:2:0:0:0:", S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', zlecenie, serwis, doradca_1, doradca_2, mistrz, nr_rej) ORDER BY zlecenie) FROM SRV_ZLECENIA"));
-            Assert.Equal(T(5, "08:15:00") + "|" + T(4, "16:40:00") + "|" + T(3, "12:00:00"), S(db, "SELECT CONCAT_WS('|', time_start, time_stop, termin) FROM SRV_ZLECENIA WHERE zlecenie=10"));
+            Assert.Equal(T(5, "08:15:00") + "|" + T(4, "16:40:00") + "|" + T(3, "12:00:00") + "|" + OpisDowozu, S(db, "SELECT CONCAT_WS('|', time_start, time_stop, termin, dtr_opis) FROM SRV_ZLECENIA WHERE zlecenie=10"));
 
-            // pozycje zlecenia: stawka godzinowa z SRV_STAWKI, ryczałt, dodatki i części
-            Assert.Equal("1:U:OL01:Wymiana oleju silnikowego:1.500:150.00:22:0:21",
-                S(db, "SELECT CONCAT_WS(':', licz_porz, typ_oper, kod, opis, ilosc, cenar, mech_1, mech_2, doradca) FROM SRV_ZLEC_DET WHERE licz_porz=1"));
+            // pozycje zlecenia: stawka godzinowa z SRV_STAWKI, ryczałt, dodatki i części; pusty numer pracownika zostaje 0
+            Assert.Equal("1:U:OL01:Wymiana oleju silnikowego:1.500:150.00:22:0:0:0:0:21",
+                S(db, "SELECT CONCAT_WS(':', licz_porz, typ_oper, kod, opis, ilosc, cenar, mech_1, mech_2, mech_3, mech_4, mech_5, doradca) FROM SRV_ZLEC_DET WHERE licz_porz=1"));
             Assert.Equal("2:T:1.000:300.00", S(db, "SELECT CONCAT_WS(':', licz_porz, ryczalt, ilosc, rbg) FROM SRV_ZLEC_DET WHERE licz_porz=2"));
             Assert.Equal("3:MYJ:Mycie auta:120.00:15.00", S(db, "SELECT CONCAT_WS(':', licz_porz, kod, opis, cenar, cenaz) FROM SRV_ZLEC_DET WHERE licz_porz=3"));
             Assert.Equal("4:C:FILTR-01:777:35.00:20.00:21", S(db, "SELECT CONCAT_WS(':', licz_porz, typ_oper, kod, indeks, cenar, cenaz, doradca) FROM SRV_ZLEC_DET WHERE licz_porz=4"));
@@ -150,7 +152,7 @@ namespace cvtransfer.Tests
 
             // grafik, CRM i zegar czasu pracy
             Assert.Equal("M:3:" + T(1, "10:30:00") + ",D:4:" + T(1, "12:00:00"), S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', typ_prac, pracownik, data) ORDER BY data) FROM SRV_GRAFIK"));
-            Assert.Equal("5|23|23|" + T(-5, "09:30:00") + "|Zadzwonić", S(db, "SELECT CONCAT_WS('|', kontrahent, pracownik, prac_rej, termin, tresc) FROM CV_CRM"));
+            Assert.Equal("5|23|23|0|0|" + T(-5, "09:30:00") + "|Zadzwonić", S(db, "SELECT CONCAT_WS('|', kontrahent, pracownik, prac_rej, prac_upd, prac_akt, termin, tresc) FROM CV_CRM"));
             Assert.Equal("1:22:" + T(5, "09:00:00") + ":" + T(5, "10:30:00") + ",2:22:" + T(5, "11:00:00") + ":" + T(5, "11:00:00"),
                 S(db, "SELECT GROUP_CONCAT(CONCAT_WS(':', czynnosc, mechanik, data_start, data_stop) ORDER BY czynnosc) FROM SRV_RTC"));
         }
