@@ -55,7 +55,10 @@ namespace elronex
                         ad.Fill(dt_wplaty);
                     }
                     catch
-                    { }
+                    {
+                        Console.Write("ERR");
+                        trace.zap_linia(sql);
+                    }
                     ad.Dispose();
                     fb = dt_wplaty.Rows.Count;
                     Console.Write("W: "+fb.ToString() + " ");
@@ -915,7 +918,7 @@ namespace elronex
                         waluta = dt.Rows[i]["waluta"].ToString();
                         wartosc_zl = Convert.ToDecimal(dt.Rows[i]["wartosc_zl"]);
 
-                        dnia = Convert.ToDateTime(dt.Rows[i]["dnia"]);
+                        try { dnia = Convert.ToDateTime(dt.Rows[i]["dnia"]); } catch { }
                         termin = Convert.ToDateTime(dt.Rows[i]["termin"]);
 
                         netto_23 = Convert.ToDecimal(dt.Rows[i]["netto_23"]);
@@ -1277,6 +1280,7 @@ namespace elronex
                         }
                     }
                 }
+                con_mysql.Close();
 
                 // transfer listy odbiorców
 
@@ -1409,6 +1413,7 @@ namespace elronex
 
                     }
                 }
+                con_mysql.Close();
 
                 // transfer uslug
                 Console.Write("\nTransfer katalogu usług");
@@ -1818,8 +1823,8 @@ namespace elronex
                             }
                             sql = sql.Trim();
 
-                            // sprawdzenie czy zgrupowane insert zawierają coś sensownego
-                            if (sql.Substring(sql.Length - 1) == ",")
+                            // sprawdzenie czy zgrupowane insert zawierają coś sensownego i czy umowa została zapisana
+                            if (sql.Substring(sql.Length - 1) == "," && umowa_index > 0)
                             {
                                 sql = sql.Substring(0, sql.Length - 1);
                                 mcmd = new MySqlCommand(sql, con_mysql);

@@ -168,7 +168,7 @@ namespace elronex
                             sql = "SELECT * FROM odbiorcy WHERE kod>" + i0.ToString() + " AND kod<=" + (i0 + 1000).ToString() + " ORDER BY kod";
                             ad = new OleDbDataAdapter(sql, cn);
                             dttbv = new DataTable();
-                            try { ad.Fill(dttbv); } catch { }
+                            try { ad.Fill(dttbv); } catch { Console.Write("ERR"); trace.zap_linia(sql); }
                             ad.Dispose();
                             i = dttbv.Rows.Count;
                             try { sqlc.Open(); } catch { }
@@ -616,11 +616,11 @@ namespace elronex
                                     else
                                     { va_zst = ""; }
                                     string va_nze = va_r_1.Trim() 
-                                        + Environment.NewLine + (va_r_2.Length != 0 ? (va_r_2.Trim() + Environment.NewLine) : "")
-                                        + (va_r_3.Length != 0 ? (va_r_3.Trim() + Environment.NewLine) : "")
-                                        + (va_r_4.Length != 0 ? (va_r_4.Trim() + Environment.NewLine) : "")
-                                        + (va_r_5.Length != 0 ? (va_r_5.Trim() + Environment.NewLine) : "")
-                                        + (va_r_6.Length != 0 ? (va_r_6.Trim() ) : "");
+                                        + Environment.NewLine + (va_r_2.Trim().Length != 0 ? (va_r_2.Trim() + Environment.NewLine) : "")
+                                        + (va_r_3.Trim().Length != 0 ? (va_r_3.Trim() + Environment.NewLine) : "")
+                                        + (va_r_4.Trim().Length != 0 ? (va_r_4.Trim() + Environment.NewLine) : "")
+                                        + (va_r_5.Trim().Length != 0 ? (va_r_5.Trim() + Environment.NewLine) : "")
+                                        + (va_r_6.Trim().Length != 0 ? (va_r_6.Trim() ) : "");
 
                                     int iwk = 0;
                                     // The group code must be numeric. Otherwise it is stored as
@@ -2508,6 +2508,7 @@ namespace elronex
                                     }
                                     dt_rg.Dispose();
                                 }
+                                cn.Close();
                             }
                             sqlc.Close();
                             wait(3);
@@ -2563,6 +2564,7 @@ namespace elronex
                                     }
                                     dt_kt.Dispose();
                                 }
+                                cn.Close();
                             }
                             sqlc.Close();
                             wait(3);
@@ -2626,6 +2628,7 @@ namespace elronex
                                     dt_rb.Dispose();
 
                                 }
+                                cn.Close();
                             }
                             sqlc.Close();
                             wait(3);
@@ -2681,6 +2684,7 @@ namespace elronex
                                     dt_rz.Dispose();
 
                                 }
+                                cn.Close();
                             }
                         }
 

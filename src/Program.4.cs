@@ -1249,7 +1249,7 @@ namespace elronex
                                         DateTime zpd2 = cv_tot(dwxz["data_upd"], dwxz["godz_upd"]);
                                         string spos = "";
                                         string scna = dwxz["not_hist"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int zpd3 = cv_prac("M", Convert.ToInt32(dwxz["doradca"]));
+                                        int zpd3 = cv_prac("D", Convert.ToInt32(dwxz["doradca"]));
                                         decimal rbg_m = Convert.ToDecimal(dwxz["jednost_m"]);
                                         if (systm != "rbg") rbg_m = 0;
                                         string skun = dwxz["stawka_m"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
@@ -1990,6 +1990,7 @@ namespace elronex
                         dta.Dispose();
 
                         // after SRV_FAKTURY and SRV_OBROTY
+                        mycon.Close();
                         mycon = new MySqlConnection(con_s);
                         // The matching updates use a fresh connection. CommandTimeout 0 removes
                         // the command time limit for these whole-table statements.

@@ -1276,7 +1276,11 @@ namespace elronex {
                                 cmd2 = new MySqlCommand(sql, con);
 
                                 //Wykonanie polecenia SQL
-                                cmd2.ExecuteNonQuery();
+                                try { cmd2.ExecuteNonQuery(); }
+                                catch {
+                                    Console.Write("ERR");
+                                    trace.zap_linia(sql);
+                                }
 
                             }
 
@@ -2362,11 +2366,14 @@ namespace elronex {
 
                     //Instrukcja DML Insert
                     if (c_umow > 0) {
-                        // This INSERT has no try, so a failure leaves the method.
                         cmd2 = new MySqlCommand(sql, con);
 
                         //Wykonanie polecenia SQL
-                        cmd2.ExecuteNonQuery();
+                        try { cmd2.ExecuteNonQuery(); }
+                        catch {
+                            Console.Write("ERR");
+                            trace.zap_linia(sql);
+                        }
                     }
                 }
                 con.Close();

@@ -406,7 +406,8 @@ namespace elronex
                         }
 
                         cmd_msq = new MySqlCommand(cpe, con_msq);
-                        cmd_msq.ExecuteNonQuery();
+                        try { cmd_msq.ExecuteNonQuery(); }
+                        catch { Console.Write("ERR"); trace.zap_linia(cpe); }
                     }
 
 
@@ -576,6 +577,7 @@ namespace elronex
                     }
                 }
                 if (dr.IsClosed == false) dr.Close();
+                mqc.Close();
             }
             catch { return false; }
             return true;
@@ -583,17 +585,17 @@ namespace elronex
 
         private static int KillMySqlProcess(string qs, string cs)
         {
+            MySqlConnection mqc;
+            mqc = new MySqlConnection(cs);
             try
             {
-                MySqlConnection mqc;
-                mqc = new MySqlConnection(cs);
                 mqc.Open();
                 MySqlCommand cmd;
                 cmd = new MySqlCommand(qs, mqc);
                 cmd.ExecuteNonQuery();
                 mqc.Close();
             }
-            catch { return -1; }
+            catch { mqc.Close(); return -1; }
             return 0;
         }
 
@@ -633,7 +635,10 @@ namespace elronex
                         catch { }
                     }
                 }
+                mcd.Close();
             }
+            else
+                return false;
 
             return true;
         }

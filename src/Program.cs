@@ -13,10 +13,12 @@ namespace elronex
         private static void Main(string[] args)
         {
             // The culture is cloned because CurrentCulture may be read-only. The changed patterns
-            // make every ToShortDateString and ToString in the log use year-month-day order.
+            // make every ToShortDateString and ToString in the log use year-month-day order and a
+            // 24-hour time, whatever the machine's culture.
             CultureInfo culture = (CultureInfo) CultureInfo.CurrentCulture.Clone();
             culture.DateTimeFormat.ShortDatePattern = "yyyy-MM-dd";
             culture.DateTimeFormat.LongDatePattern = "yyyy-MM-dd HH:mm:ss";
+            culture.DateTimeFormat.LongTimePattern = "HH:mm:ss";
             Thread.CurrentThread.CurrentCulture = culture;
             Console.Clear();
             Console.WriteLine("CV-transfer v." + Version + " x" + (Environment.Is64BitProcess ? "64" : "32") + "\n");
@@ -535,6 +537,8 @@ namespace elronex
                 trd.Fill(ProcessTable);
             }
             catch { }
+            // In SKASUJ mode the connection is still open from the start.
+            cn.Close();
 
 
 

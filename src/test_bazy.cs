@@ -157,9 +157,7 @@ namespace elronex
             // database.
             string ss = "SHOW TABLES";
 
-            // Any failure to connect or read is swallowed; the caller then gets whatever names
-            // were collected so far, possibly an empty list, and cannot tell an error from an
-            // empty database.
+            // A failure to connect or read closes the connection and is passed on to the caller.
             try
             {
                 con.Open();
@@ -169,13 +167,12 @@ namespace elronex
                 {
                     tab_.Add(rdr[0]);
                 }
-                // Reached only on success; after an exception the connection is left to the
-                // garbage collector.
                 con.Close();
             }
             catch
             {
-                ;
+                con.Close();
+                throw;
             }
             return tab_;
         }

@@ -20,6 +20,9 @@ namespace cvtransfer.Tests
 
         public static string ExeDir = AppDomain.CurrentDomain.BaseDirectory;
 
+        /// <summary>Ustawienia regionalne (LANG), pod którymi działa program.</summary>
+        public static string Lang = "C.UTF-8";
+
         public static string Run(string input, params string[] args)
         {
             return RunIn(ExeDir, input, args);
@@ -38,7 +41,7 @@ namespace cvtransfer.Tests
             psi.RedirectStandardError = true;
             psi.StandardOutputEncoding = Encoding.UTF8;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["LANG"] = "C.UTF-8";
+            psi.EnvironmentVariables["LANG"] = Lang;
             psi.EnvironmentVariables["TERM"] = "dumb";
             using (var p = Process.Start(psi))
             {

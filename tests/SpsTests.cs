@@ -161,6 +161,17 @@ namespace cvtransfer.Tests
         }
 
         [Fact]
+        public void OdrzuconeWplatyNieZatrzymujaTransferu()
+        {
+            string db = Cv.NewDatabase("cvt_sps_wpl");
+            Cv.Exec(db, "ALTER TABLE SPS_WPLATY ADD CONSTRAINT wpl_pln CHECK (waluta = 'PLN')");
+            string o = Run("", Host, db, User, Pass, "SPS", Folder(), "30", "T", "23");
+            Assert.Contains("Transfer SPS zakończony", o);
+            // partia wpłat odrzucona (wpłata w EUR), zaliczki, koszty i umowy przeniesione dalej
+            Assert.Equal("0|1|2|2", S(db, "SELECT CONCAT_WS('|', (SELECT COUNT(*) FROM SPS_WPLATY), (SELECT COUNT(*) FROM CV_ZALICZKI), (SELECT COUNT(*) FROM SPS_KOSZTY), (SELECT COUNT(*) FROM SPS_UMDEF))"));
+        }
+
+        [Fact]
         public void TrybIDWczytujeTylkoDefinicjeUmow()
         {
             string db = Cv.NewDatabase("cvt_sps_id");
