@@ -1706,9 +1706,12 @@ namespace elronex
                                     }  //eo for (int f1 = 0; f1 < tot; f1 = f1 + 1)
 
                                     sqlcm = new MySqlCommand(sql, sqlc);
-                                    // No try here, unlike the other inserts, so a failed order
-                                    // batch stops the whole run with an exception.
-                                    sqlcm.ExecuteNonQuery();
+                                    try { sqlcm.ExecuteNonQuery(); }
+                                    catch
+                                    {
+                                        Console.Write("ERR");
+                                        trace.zap_linia(sql);
+                                    }
                                 }  //eo for (int c_rk = 0; c_rk < c_row; c_rk = c_rk + tot)
 
                                 dt_za.Dispose();
@@ -2233,9 +2236,12 @@ namespace elronex
                                                     }
                                                 }
                                                 sqlcm = new MySqlCommand(sql, sqlc);
-                                                // No try here, so a failed order-line batch ends the
-                                                // run with an exception.
-                                                sqlcm.ExecuteNonQuery();
+                                                try { sqlcm.ExecuteNonQuery(); }
+                                                catch
+                                                {
+                                                    Console.Write("ERR");
+                                                    trace.zap_linia(sql);
+                                                }
                                             }  //eo for (int c_rk = 0; c_rk < c_row; c_rk = c_rk + tot)
                                             dt_pz.Dispose();
 

@@ -204,6 +204,17 @@ namespace cvtransfer.Tests
         }
 
         [Fact]
+        public void OdrzuconeZamowieniaNieZatrzymujaTransferu()
+        {
+            string db = Cv.NewDatabase("cvt_mgz_zam");
+            Cv.Exec(db, "ALTER TABLE MGZ_ZAM_ARCH ADD CONSTRAINT zam_o CHECK (rodzaj <> 'O'); ALTER TABLE MGZ_ZAM_PART ADD CONSTRAINT zam_d CHECK (rodzaj <> 'D')");
+            string o = Run("", Host, db, User, Pass, "MGZ", Folder(), "30", "T", "23");
+            Assert.Contains("Transfer MGZ zakończony", o);
+            // nagłówki O i pozycje D odrzucone przez serwer, reszta zamówień, wpłaty i rabaty przeniesione dalej
+            Assert.Equal("D,W|W|1|1", S(db, "SELECT CONCAT_WS('|', (SELECT GROUP_CONCAT(rodzaj ORDER BY num_ewid) FROM MGZ_ZAM_ARCH), (SELECT GROUP_CONCAT(rodzaj) FROM MGZ_ZAM_PART), (SELECT COUNT(*) FROM MGZ_WPLATY), (SELECT COUNT(*) FROM MGZ_RAB_GR))"));
+        }
+
+        [Fact]
         public void TrybMAGnIO_FTR()
         {
             string db = Cv.NewDatabase("cvt_mgz_mag1");
