@@ -241,7 +241,6 @@ namespace elronex
 
                                 int zal_vpr;
                                 string kontr_kat;
-                                string kontr_knt;
 
                                 int oddzial_nr = 0;
 
@@ -257,7 +256,7 @@ namespace elronex
                                 string lang;
 
                                 // do algorytmu
-                                string kat_1, kat_2;
+                                string kat_2;
 
                                 int pozycja;
                                 int zlecenie;
@@ -330,7 +329,6 @@ namespace elronex
                                 zal_vat = Convert.ToDecimal(dt.Rows[fk_j]["zal_vat"]);
                                 zal_vpr = Convert.ToInt16(dt.Rows[fk_j]["zal_vpr"]);
                                 kontr_kat = MySqlHelper.EscapeString(dt.Rows[fk_j]["kontr_kat"].ToString());
-                                kontr_knt = "";
 
                                 //dane w pliku FTR_Faktury
 
@@ -347,7 +345,6 @@ namespace elronex
                                 lang = "PL";
                                 uwagi = MySqlHelper.EscapeString(dt.Rows[fk_j]["uwaga"].ToString());
 
-                                kat_1 = "";
                                 kat_2 = "";
 
                                 pozycja = Convert.ToInt32(dt.Rows[fk_j]["pozycja"]);

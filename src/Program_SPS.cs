@@ -1319,7 +1319,6 @@ namespace elronex {
                                     int ic = i + j;
                                     if (ic < rc) {
                                         DataRow dr = dt_zal.Rows[ic];
-                                        string mag_SPS;
                                         int num_ewid;
                                         int poz_wpl;
                                         DateTime time_dok;
@@ -1339,22 +1338,17 @@ namespace elronex {
                                         string opis_dod;
                                         DateTime data;
                                         DateTime data_v;
-                                        decimal kurs;
                                         decimal vat;
                                         decimal vat_pln;
                                         decimal kwota_pln;
                                         int zal_proc;
-                                        string typ_dok;
                                         string opis_1;
                                         string opis_2;
                                         DateTime time_wpl;
-                                        int prac_wpl;
-                                        string system_trg;
                                         DateTime data_trg;
                                         int fak_id;
                                         DateTime data_src;
 
-                                        mag_SPS = "";
                                         num_ewid = Convert.ToInt32(dr["num_ewid"]);
                                         time_dok = Convert.ToDateTime(dr["data_dok"]);
                                         string godz_dok = dr["godz_dok"].ToString();
@@ -1405,7 +1399,6 @@ namespace elronex {
 
                                         zal_proc = Convert.ToInt32(dr["f_zal_proc"]);
 
-                                        typ_dok = "FV";
                                         faktura = Convert.ToInt32(dr["f_zal_nr"]);
                                         rok = Convert.ToInt32(dr["f_zal_rk"]);
                                         opis = dr["f_zal_op"].ToString().Replace("'", "`").Replace("\\", "/");
@@ -1415,7 +1408,6 @@ namespace elronex {
                                         data_v = data;
 
                                         kierunek = dr["kierunek"].ToString().Replace("'", "`").Replace("\\", "/");
-                                        kurs = 1;
 
                                         opis_1 = dr["f_zal_op_1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         opis_2 = dr["f_zal_op_2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
@@ -1426,8 +1418,6 @@ namespace elronex {
                                         time_rej = Convert.ToDateTime(dr["data_rej"]);
                                         string godzina = dr["godzina"].ToString();
                                         time_wpl = cv_tot(time_rej,godzina);
-                                        prac_wpl = 0;
-                                        system_trg = "SPS";
                                         data_trg = data;
                                         fak_id = num_ewid;
                                         data_src = time_rej;

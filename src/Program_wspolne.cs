@@ -38,8 +38,6 @@ namespace elronex
         static string ftp_pass = "";
         static string ftp_folder = "";
 
-        static string tryb = "MANUAL";
-
         static public bool to_close = false;
         static public bool id_only = false;
         static public bool EvbMode = false;
