@@ -2097,7 +2097,7 @@ namespace elronex {
                         sql = "INSERT INTO SPS_KATSZ (typ_op, kod, opis, konto_kst, konto_spr, konto_mag, uwagi, typ_num, num_koszt, konto_bn) VALUES ";
 
                         // Every dictionary row goes into one INSERT with no batching.
-                        for (int i = 0; i < (int)dt.Rows.Count; i++) {
+                        for (int i = 0; i < dt.Rows.Count; i++) {
                             //Właściwe dane do Insert
                             string typ_op = dt.Rows[i]["typ_op"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;
                             string kod = dt.Rows[i]["typ_spr"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;
@@ -2163,7 +2163,7 @@ namespace elronex {
                             //Instrukcja INSERT dla pełnego zbioru danych 
                             sql = "INSERT INTO SPS_KOLOR (kod, opis) VALUES ";
 
-                            for (int i = 0; i < (int)dt.Rows.Count; i++) {
+                            for (int i = 0; i < dt.Rows.Count; i++) {
                                 //Właściwe dane do Insert
                                 string kod = dt.Rows[i]["kod"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;
                                 string opis = dt.Rows[i]["opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;
@@ -2213,7 +2213,7 @@ namespace elronex {
                             //Instrukcja INSERT dla pełnego zbioru danych 
                             sql = "INSERT INTO SPS_TRIM (kod, opis) VALUES ";
 
-                            for (int i = 0; i < (int)dt.Rows.Count; i++) {
+                            for (int i = 0; i < dt.Rows.Count; i++) {
                                 //Właściwe dane do Insert
                                 string kod = dt.Rows[i]["kod"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;
                                 string opis = dt.Rows[i]["opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;
@@ -2263,7 +2263,7 @@ namespace elronex {
                         sql = "INSERT INTO SPS_TYPY (kod, opis) VALUES ";
 
                         // Vehicle types take their code from the typ_poj field.
-                        for (int i = 0; i < (int)dt.Rows.Count; i++) {
+                        for (int i = 0; i < dt.Rows.Count; i++) {
                             //Właściwe dane do Insert
                             string kod = dt.Rows[i]["typ_poj"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;
                             string opis = dt.Rows[i]["opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim(); ;

@@ -127,7 +127,7 @@ namespace elronex
                                 string sman = lista.Rows[i]["nip_0"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                 string nrs = lista.Rows[i]["kod_bis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                 string spul = lista.Rows[i]["kod_lit"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                int irij = Convert.ToInt32(lista.Rows[i]["vip"]);
+                                int vip = Convert.ToInt32(lista.Rows[i]["vip"]);
                                 string status = lista.Rows[i]["status"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                 string kraj = lista.Rows[i]["kraj"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                 string ext_id = lista.Rows[i]["ext_id"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
@@ -213,7 +213,7 @@ namespace elronex
                                     // Dates are formatted with the current culture's default
                                     // DateTime format, so the machine's regional settings must
                                     // produce text that MySQL accepts as a datetime.
-                                    sql += irij.ToString() + ", '" + data_rej.ToString() + "', '" + dnia.ToString() + "', '" + status + "', '" + kraj + "', '" + sins + "', '" + ext_id + "', '" + systm + "', ";
+                                    sql += vip.ToString() + ", '" + data_rej.ToString() + "', '" + dnia.ToString() + "', '" + status + "', '" + kraj + "', '" + sins + "', '" + ext_id + "', '" + systm + "', ";
                                     // Decimals are formatted with the current culture. Replacing
                                     // the comma with a dot turns, for example, 12,50 into the SQL
                                     // number 12.50. The default decimal ToString emits no
@@ -807,136 +807,136 @@ namespace elronex
                                     int i = m + m_;
                                     if (i < dta.Rows.Count)
                                     {
-                                        System.Data.DataRow dwxz = lista.Rows[i];
+                                        DataRow dr = lista.Rows[i];
 
-                                        int zlecenie = Convert.ToInt32(dwxz["zlecenie"]);
-                                        int zlec_main = Convert.ToInt32(dwxz["zlec_main"]);
-                                        int pozycja = Convert.ToInt32(dwxz["pozycja"]);
-                                        string sspl = dwxz["nr_rej_pl"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Replace(" ", "").Replace("-", "").ToUpper().Trim();
-                                        int serwis = Convert.ToInt32(dwxz["serwis"]);
+                                        int zlecenie = Convert.ToInt32(dr["zlecenie"]);
+                                        int zlec_main = Convert.ToInt32(dr["zlec_main"]);
+                                        int pozycja = Convert.ToInt32(dr["pozycja"]);
+                                        string sspl = dr["nr_rej_pl"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Replace(" ", "").Replace("-", "").ToUpper().Trim();
+                                        int serwis = Convert.ToInt32(dr["serwis"]);
                                         // Service 0 is stored as service 1.
                                         if (serwis == 0) serwis = 1;
                                         DateTime rej1 = DateTime.MinValue;
                                         try
                                         {
-                                            rej1 = Convert.ToDateTime(dwxz["data"]);
+                                            rej1 = Convert.ToDateTime(dr["data"]);
                                         }
                                         catch
                                         { }
-                                        int licznik = Convert.ToInt32(dwxz["licznik"]);
-                                        string swrt = dwxz["status"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sman = dwxz["stat_obs"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string szl = dwxz["typ_zlec"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sub_zlec = dwxz["sub_zlec"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int licznik = Convert.ToInt32(dr["licznik"]);
+                                        string swrt = dr["status"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sman = dr["stat_obs"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string szl = dr["typ_zlec"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sub_zlec = dr["sub_zlec"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         // Source mechanik fills doradca_1. Staff numbers pass
                                         // through cv_prac with a role letter before they are
                                         // written.
-                                        int doradca_1 = cv_prac("D", Convert.ToInt32(dwxz["mechanik"]));
-                                        int doradca_2 = cv_prac("D", Convert.ToInt32(dwxz["doradca_2"]));
-                                        int mistrz = cv_prac("M", Convert.ToInt32(dwxz["mistrz"]));
-                                        string typ_cen = dwxz["typ_cen"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string kod_ceny = dwxz["kod_ceny"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        decimal r_krd = Convert.ToDecimal(dwxz["rabat"]);
+                                        int doradca_1 = cv_prac("D", Convert.ToInt32(dr["mechanik"]));
+                                        int doradca_2 = cv_prac("D", Convert.ToInt32(dr["doradca_2"]));
+                                        int mistrz = cv_prac("M", Convert.ToInt32(dr["mistrz"]));
+                                        string typ_cen = dr["typ_cen"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string kod_ceny = dr["kod_ceny"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        decimal r_krd = Convert.ToDecimal(dr["rabat"]);
                                         // Discounts are held between -999 and 9999. For example,
                                         // 12000 is stored as 9999.
                                         r_krd = Math.Min(Math.Max(r_krd, -999), 9999);
-                                        decimal r_sr = Convert.ToDecimal(dwxz["rabat_2"]);
+                                        decimal r_sr = Convert.ToDecimal(dr["rabat_2"]);
                                         r_sr = Math.Min(Math.Max(r_sr, -999), 9999);
-                                        decimal r_m = Convert.ToDecimal(dwxz["rabat_3"]);
+                                        decimal r_m = Convert.ToDecimal(dr["rabat_3"]);
                                         r_m = Math.Min(Math.Max(r_m, -999), 9999);
-                                        int kod_sp = Convert.ToInt32(dwxz["kod_sp"]);
-                                        int wlasciciel = Convert.ToInt32(dwxz["wlasciciel"]);
-                                        int nabywca = Convert.ToInt32(dwxz["nabywca"]);
-                                        int platnik = Convert.ToInt32(dwxz["platnik"]);
+                                        int kod_sp = Convert.ToInt32(dr["kod_sp"]);
+                                        int wlasciciel = Convert.ToInt32(dr["wlasciciel"]);
+                                        int nabywca = Convert.ToInt32(dr["nabywca"]);
+                                        int platnik = Convert.ToInt32(dr["platnik"]);
                                         // Each start, stop, intake, due and release moment comes
                                         // from a separate date column and time column through
                                         // cv_tot.
-                                        DateTime zpr = cv_tot(dwxz["data_start"], dwxz["godz_start"]);
-                                        string user_start = dwxz["user_start"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        DateTime zpd = cv_tot(dwxz["data_stop"], dwxz["godz_stop"]);
-                                        string user_stop = dwxz["user_stop"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        DateTime zpd1 = cv_tot(dwxz["data_przyj"], dwxz["godz_przyj"]);
-                                        DateTime zpd2 = cv_tot(dwxz["termin"], dwxz["termin_g"]);
-                                        DateTime zpd3 = cv_tot(dwxz["data_wydan"], dwxz["godz_wydan"]);
+                                        DateTime zpr = cv_tot(dr["data_start"], dr["godz_start"]);
+                                        string user_start = dr["user_start"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        DateTime zpd = cv_tot(dr["data_stop"], dr["godz_stop"]);
+                                        string user_stop = dr["user_stop"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        DateTime zpd1 = cv_tot(dr["data_przyj"], dr["godz_przyj"]);
+                                        DateTime zpd2 = cv_tot(dr["termin"], dr["termin_g"]);
+                                        DateTime zpd3 = cv_tot(dr["data_wydan"], dr["godz_wydan"]);
                                         DateTime zpd4 = DateTime.MinValue;
                                         try
                                         {
-                                            zpd4 = Convert.ToDateTime(dwxz["time_myj"]);
+                                            zpd4 = Convert.ToDateTime(dr["time_myj"]);
                                         }
                                         catch
                                         { }
-                                        int prac_myj = Convert.ToInt32(dwxz["prac_myj"]);
-                                        string osd = dwxz["osoba"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string srk = dwxz["tel_osoba"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sin = dwxz["em_osoba"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string skom = dwxz["uwagi"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string stan_opis = dwxz["stan_opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string diagnoza = dwxz["diagnoza"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string szpr = dwxz["info"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sprk = dwxz["uste"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string spk2 = dwxz["uste_dec"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int paliwo = Convert.ToInt32(dwxz["paliwo"]);
-                                        string stfa = dwxz["old_parts"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string jazd_pr = dwxz["jazd_pr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string tel_po = dwxz["tel_po"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string plan_form = dwxz["plan_form"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string plan_dok = dwxz["plan_dok"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string depo_kg = dwxz["depo_kg"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string depo_dr = dwxz["depo_dr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string depo_oc = dwxz["depo_oc"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        decimal koszt_dmax = Convert.ToDecimal(dwxz["koszt_dmax"]);
-                                        decimal koszt_nap = Convert.ToDecimal(dwxz["koszt_nap"]);
-                                        string kl_czeka = dwxz["kl_czeka"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string aktyw_prz = dwxz["aktyw_prz"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string aktyw_wyd = dwxz["aktyw_wyd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr = dwxz["dtr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_nr = dwxz["dtr_nr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int dtr_kto = Convert.ToInt32(dwxz["dtr_kto"]);
-                                        string dtr_cel = dwxz["dtr_cel"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_n1 = dwxz["dtr_n1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_k1 = dwxz["dtr_k1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int dtr_i1 = Convert.ToInt32(dwxz["dtr_i1"]);
-                                        string dtr_n2 = dwxz["dtr_n2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_k2 = dwxz["dtr_k2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int dtr_i2 = Convert.ToInt32(dwxz["dtr_i2"]);
-                                        string dtr_n3 = dwxz["dtr_n3"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_k3 = dwxz["dtr_k3"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int dtr_i3 = Convert.ToInt32(dwxz["dtr_i3"]);
-                                        string dtr_n4 = dwxz["dtr_n4"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_k4 = dwxz["dtr_k4"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int dtr_i4 = Convert.ToInt32(dwxz["dtr_i4"]);
-                                        string dtr_dow = dwxz["dtr_dow"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_dok = dwxz["dtr_dok"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string dtr_opis = dwxz["dtr_opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string um_ser = dwxz["um_ser"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string f_up = dwxz["f_up"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int prac_myj = Convert.ToInt32(dr["prac_myj"]);
+                                        string osd = dr["osoba"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string srk = dr["tel_osoba"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sin = dr["em_osoba"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string skom = dr["uwagi"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string stan_opis = dr["stan_opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string diagnoza = dr["diagnoza"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string szpr = dr["info"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sprk = dr["uste"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string spk2 = dr["uste_dec"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int paliwo = Convert.ToInt32(dr["paliwo"]);
+                                        string stfa = dr["old_parts"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string jazd_pr = dr["jazd_pr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string tel_po = dr["tel_po"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string plan_form = dr["plan_form"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string plan_dok = dr["plan_dok"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string depo_kg = dr["depo_kg"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string depo_dr = dr["depo_dr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string depo_oc = dr["depo_oc"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        decimal koszt_dmax = Convert.ToDecimal(dr["koszt_dmax"]);
+                                        decimal koszt_nap = Convert.ToDecimal(dr["koszt_nap"]);
+                                        string kl_czeka = dr["kl_czeka"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string aktyw_prz = dr["aktyw_prz"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string aktyw_wyd = dr["aktyw_wyd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr = dr["dtr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_nr = dr["dtr_nr"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int dtr_kto = Convert.ToInt32(dr["dtr_kto"]);
+                                        string dtr_cel = dr["dtr_cel"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_n1 = dr["dtr_n1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_k1 = dr["dtr_k1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int dtr_i1 = Convert.ToInt32(dr["dtr_i1"]);
+                                        string dtr_n2 = dr["dtr_n2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_k2 = dr["dtr_k2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int dtr_i2 = Convert.ToInt32(dr["dtr_i2"]);
+                                        string dtr_n3 = dr["dtr_n3"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_k3 = dr["dtr_k3"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int dtr_i3 = Convert.ToInt32(dr["dtr_i3"]);
+                                        string dtr_n4 = dr["dtr_n4"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_k4 = dr["dtr_k4"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int dtr_i4 = Convert.ToInt32(dr["dtr_i4"]);
+                                        string dtr_dow = dr["dtr_dow"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_dok = dr["dtr_dok"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string dtr_opis = dr["dtr_opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string um_ser = dr["um_ser"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string f_up = dr["f_up"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         DateTime wynika = DateTime.MinValue;
                                         try
                                         {
-                                            wynika = Convert.ToDateTime(dwxz["f_upd"]);
+                                            wynika = Convert.ToDateTime(dr["f_upd"]);
                                         }
                                         catch
                                         { }
-                                        string wizyta = dwxz["wizyta"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string lev = dwxz["lev"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string lev_opis = dwxz["lev_opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string akc_mark = dwxz["akc_mark"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        DateTime zpd5 = cv_tot(dwxz["data_rej"], dwxz["godz_rej"]);
-                                        DateTime zpd7 = cv_tot(dwxz["data_upd"], dwxz["godz_upd"]);
+                                        string wizyta = dr["wizyta"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string lev = dr["lev"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string lev_opis = dr["lev_opis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string akc_mark = dr["akc_mark"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        DateTime zpd5 = cv_tot(dr["data_rej"], dr["godz_rej"]);
+                                        DateTime zpd7 = cv_tot(dr["data_upd"], dr["godz_upd"]);
                                         DateTime zpd6 = DateTime.MinValue;
                                         try
                                         {
-                                            zpd6 = Convert.ToDateTime(dwxz["time_del"]);
+                                            zpd6 = Convert.ToDateTime(dr["time_del"]);
                                         }
                                         catch
                                         { }
-                                        string user_del = dwxz["user_del"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string user_del = dr["user_del"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         // Release date and time are read a second time here to
                                         // fill time_close.
-                                        DateTime zpd8 = cv_tot(dwxz["data_wydan"], dwxz["godz_wydan"]);
-                                        string spul = dwxz["szkoda"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string ks_w = dwxz["ubezp"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string ks_w2 = dwxz["num_zam"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        DateTime zpd8 = cv_tot(dr["data_wydan"], dr["godz_wydan"]);
+                                        string spul = dr["szkoda"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string ks_w = dr["ubezp"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string ks_w2 = dr["num_zam"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
 
                                         sql += "(" + zlecenie.ToString() + ", " + zlec_main.ToString() + ", " + pozycja.ToString() + ", '" + sspl + "', " + serwis.ToString() + ", '" + rej1.ToShortDateString() + "', " + licznik.ToString() + ", ";
                                         sql += "'" + swrt + "', '" + sman + "', '" + szl + "', '" + sub_zlec + "', " + doradca_1.ToString() + ", " + doradca_2.ToString() + ", " + mistrz.ToString() + ", ";
@@ -1001,12 +1001,12 @@ namespace elronex
                                     int i = m + m_;
                                     if (i < dzo.Rows.Count)
                                     {
-                                        System.Data.DataRow dwxz = lista.Rows[i];
+                                        DataRow dr = lista.Rows[i];
 
-                                        int zlecenie = Convert.ToInt32(dwxz["zlecenie"]);
-                                        int pozycja = Convert.ToInt32(dwxz["pozycja"]);
-                                        int licz_porz = Convert.ToInt32(dwxz["licz_porz"]);
-                                        string sspl = dwxz["kod"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int zlecenie = Convert.ToInt32(dr["zlecenie"]);
+                                        int pozycja = Convert.ToInt32(dr["pozycja"]);
+                                        int licz_porz = Convert.ToInt32(dr["licz_porz"]);
+                                        string sspl = dr["kod"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         string sdot = "";
                                         // The line's description is taken from the catalogue table
                                         // by operation code. A code missing from the catalogue
@@ -1019,20 +1019,20 @@ namespace elronex
                                             string sos2 = ppoz["opis_2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                             sdot = sos1 + (sos2.Length > 0 ? " " + sos2 : "");
                                         }
-                                        string skat = dwxz["opis_bis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string skat = dr["opis_bis"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         // opis_bis is appended straight after the catalogue text
                                         // with no space between.
                                         sdot += (skat.Length > 0 ? skat : "");
-                                        string sman = dwxz["ryczalt"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string systm = dwxz["jedn_miary"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sosd = dwxz["typ_oper"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sman = dr["ryczalt"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string systm = dr["jedn_miary"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sosd = dr["typ_oper"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         // A line with no type counts as a service line, "U".
                                         if (sosd.Length == 0) sosd = "U";
                                         decimal r_krd = 0;
-                                        decimal r_sr = Convert.ToDecimal(dwxz["rabat_dod"]);
-                                        decimal sys_n = Convert.ToDecimal(dwxz["jednostki"]);
-                                        string spcn = dwxz["stawka"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        decimal cen_n = Convert.ToDecimal(dwxz["wskaznik"]);
+                                        decimal r_sr = Convert.ToDecimal(dr["rabat_dod"]);
+                                        decimal sys_n = Convert.ToDecimal(dr["jednostki"]);
+                                        string spcn = dr["stawka"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        decimal cen_n = Convert.ToDecimal(dr["wskaznik"]);
 
                                         // Only service lines start with labour hours equal to
                                         // units; other types start at 0. Material lines ("M") keep
@@ -1087,34 +1087,34 @@ namespace elronex
                                                 }
                                             }
                                         }
-                                        int mech_1 = cv_prac("M", Convert.ToInt32(dwxz["mechanik"]));
-                                        int mech_2 = cv_prac("M", Convert.ToInt32(dwxz["mech_2"]));
-                                        int mech_3 = cv_prac("M", Convert.ToInt32(dwxz["mech_3"]));
-                                        int mech_4 = cv_prac("M", Convert.ToInt32(dwxz["mech_4"]));
-                                        int mech_5 = cv_prac("M", Convert.ToInt32(dwxz["mech_5"]));
-                                        int udzial_2 = Convert.ToInt32(dwxz["udzial_2"]);
-                                        int udzial_3 = Convert.ToInt32(dwxz["udzial_3"]);
-                                        int udzial_4 = Convert.ToInt32(dwxz["udzial_4"]);
-                                        int udzial_5 = Convert.ToInt32(dwxz["udzial_5"]);
+                                        int mech_1 = cv_prac("M", Convert.ToInt32(dr["mechanik"]));
+                                        int mech_2 = cv_prac("M", Convert.ToInt32(dr["mech_2"]));
+                                        int mech_3 = cv_prac("M", Convert.ToInt32(dr["mech_3"]));
+                                        int mech_4 = cv_prac("M", Convert.ToInt32(dr["mech_4"]));
+                                        int mech_5 = cv_prac("M", Convert.ToInt32(dr["mech_5"]));
+                                        int udzial_2 = Convert.ToInt32(dr["udzial_2"]);
+                                        int udzial_3 = Convert.ToInt32(dr["udzial_3"]);
+                                        int udzial_4 = Convert.ToInt32(dr["udzial_4"]);
+                                        int udzial_5 = Convert.ToInt32(dr["udzial_5"]);
                                         // The first mechanic's share is whatever the other four
                                         // leave out of 100, kept between 0 and 100. For example,
                                         // 30 + 20 leaves 50, and a total of 120 leaves 0.
                                         int udzial_1 = Math.Max(Math.Min(100 - (udzial_2 + udzial_3 + udzial_4 + udzial_5), 100), 0);
 
-                                        DateTime t_data = cv_tot(dwxz["data_start"], dwxz["godz_start"]);
-                                        DateTime zpd = cv_tot(dwxz["data_stop"], dwxz["godz_stop"]);
-                                        DateTime zpd1 = cv_tot(dwxz["data_rej"], dwxz["godz_rej"]);
-                                        DateTime zpd2 = cv_tot(dwxz["data_upd"], dwxz["godz_upd"]);
+                                        DateTime t_data = cv_tot(dr["data_start"], dr["godz_start"]);
+                                        DateTime zpd = cv_tot(dr["data_stop"], dr["godz_stop"]);
+                                        DateTime zpd1 = cv_tot(dr["data_rej"], dr["godz_rej"]);
+                                        DateTime zpd2 = cv_tot(dr["data_upd"], dr["godz_upd"]);
                                         string spos = "";
-                                        string scna = dwxz["not_hist"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int zpd3 = cv_prac("D", Convert.ToInt32(dwxz["doradca"]));
-                                        decimal rbg_m = Convert.ToDecimal(dwxz["jednost_m"]);
+                                        string scna = dr["not_hist"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int zpd3 = cv_prac("D", Convert.ToInt32(dr["doradca"]));
+                                        decimal rbg_m = Convert.ToDecimal(dr["jednost_m"]);
                                         // Hours for the second rate are kept only for lines
                                         // measured in "rbg".
                                         if (systm != "rbg") rbg_m = 0;
-                                        string skun = dwxz["stawka_m"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string szpr = dwxz["ssl"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sksn = dwxz["stat_hd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string skun = dr["stawka_m"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string szpr = dr["ssl"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sksn = dr["stat_hd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         DateTime przeg = DateTime.MinValue;
                                         // Every line is written with VAT rate 23.
                                         int vat = 23;
@@ -1176,26 +1176,26 @@ namespace elronex
                                     int i = m + m_;
                                     if (i < dzd.Rows.Count)
                                     {
-                                        System.Data.DataRow dwxz = lista.Rows[i];
+                                        DataRow dr = lista.Rows[i];
 
-                                        int zlecenie = Convert.ToInt32(dwxz["zlecenie"]);
-                                        int pozycja = Convert.ToInt32(dwxz["pozycja"]);
-                                        int licz_porz = Convert.ToInt32(dwxz["licz_porz"]);
-                                        string sspl = dwxz["oper_mb"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sos1 = dwxz["opis_1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sos2 = dwxz["opis_2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int zlecenie = Convert.ToInt32(dr["zlecenie"]);
+                                        int pozycja = Convert.ToInt32(dr["pozycja"]);
+                                        int licz_porz = Convert.ToInt32(dr["licz_porz"]);
+                                        string sspl = dr["oper_mb"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sos1 = dr["opis_1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sos2 = dr["opis_2"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         string sdot = sos1 + (sos2.Length > 0 ? " " + sos2 : "");
-                                        string sman = dwxz["ryczalt"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string systm = dwxz["jedn_miary"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sosd = dwxz["typ_oper"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sman = dr["ryczalt"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string systm = dr["jedn_miary"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sosd = dr["typ_oper"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         if (sosd.Length == 0) sosd = "U";
                                         decimal r_krd = 0;
-                                        decimal r_sr = Convert.ToDecimal(dwxz["rabat_dod"]);
+                                        decimal r_sr = Convert.ToDecimal(dr["rabat_dod"]);
                                         // Operation cost fills both cenaz and wart_z.
-                                        decimal cap = Convert.ToDecimal(dwxz["koszt_op"]);
-                                        decimal sys_n = Convert.ToDecimal(dwxz["jednostki"]);
-                                        string spcn = dwxz["stawka"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        decimal cen_n = Convert.ToDecimal(dwxz["wskaznik"]);
+                                        decimal cap = Convert.ToDecimal(dr["koszt_op"]);
+                                        decimal sys_n = Convert.ToDecimal(dr["jednostki"]);
+                                        string spcn = dr["stawka"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        decimal cen_n = Convert.ToDecimal(dr["wskaznik"]);
 
                                         decimal rbg_n = (sosd == "U" ? sys_n : 0);
                                         if (sosd != "M")
@@ -1230,31 +1230,31 @@ namespace elronex
                                                 }
                                             }
                                         }
-                                        int mech_1 = cv_prac("M", Convert.ToInt32(dwxz["mechanik"]));
-                                        int mech_2 = cv_prac("M", Convert.ToInt32(dwxz["mech_2"]));
-                                        int mech_3 = cv_prac("M", Convert.ToInt32(dwxz["mech_3"]));
-                                        int mech_4 = cv_prac("M", Convert.ToInt32(dwxz["mech_4"]));
-                                        int mech_5 = cv_prac("M", Convert.ToInt32(dwxz["mech_5"]));
-                                        int udzial_2 = Convert.ToInt32(dwxz["udzial_2"]);
-                                        int udzial_3 = Convert.ToInt32(dwxz["udzial_3"]);
-                                        int udzial_4 = Convert.ToInt32(dwxz["udzial_4"]);
-                                        int udzial_5 = Convert.ToInt32(dwxz["udzial_5"]);
+                                        int mech_1 = cv_prac("M", Convert.ToInt32(dr["mechanik"]));
+                                        int mech_2 = cv_prac("M", Convert.ToInt32(dr["mech_2"]));
+                                        int mech_3 = cv_prac("M", Convert.ToInt32(dr["mech_3"]));
+                                        int mech_4 = cv_prac("M", Convert.ToInt32(dr["mech_4"]));
+                                        int mech_5 = cv_prac("M", Convert.ToInt32(dr["mech_5"]));
+                                        int udzial_2 = Convert.ToInt32(dr["udzial_2"]);
+                                        int udzial_3 = Convert.ToInt32(dr["udzial_3"]);
+                                        int udzial_4 = Convert.ToInt32(dr["udzial_4"]);
+                                        int udzial_5 = Convert.ToInt32(dr["udzial_5"]);
                                         // Same rule as for operation lines: the remaining share
                                         // goes to the first mechanic, kept between 0 and 100.
                                         int udzial_1 = Math.Max(Math.Min(100 - (udzial_2 + udzial_3 + udzial_4 + udzial_5), 100), 0);
 
-                                        DateTime t_data = cv_tot(dwxz["data_start"], dwxz["godz_start"]);
-                                        DateTime zpd = cv_tot(dwxz["data_stop"], dwxz["godz_stop"]);
-                                        DateTime zpd1 = cv_tot(dwxz["data_rej"], dwxz["godz_rej"]);
-                                        DateTime zpd2 = cv_tot(dwxz["data_upd"], dwxz["godz_upd"]);
+                                        DateTime t_data = cv_tot(dr["data_start"], dr["godz_start"]);
+                                        DateTime zpd = cv_tot(dr["data_stop"], dr["godz_stop"]);
+                                        DateTime zpd1 = cv_tot(dr["data_rej"], dr["godz_rej"]);
+                                        DateTime zpd2 = cv_tot(dr["data_upd"], dr["godz_upd"]);
                                         string spos = "";
-                                        string scna = dwxz["not_hist"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int zpd3 = cv_prac("D", Convert.ToInt32(dwxz["doradca"]));
-                                        decimal rbg_m = Convert.ToDecimal(dwxz["jednost_m"]);
+                                        string scna = dr["not_hist"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int zpd3 = cv_prac("D", Convert.ToInt32(dr["doradca"]));
+                                        decimal rbg_m = Convert.ToDecimal(dr["jednost_m"]);
                                         if (systm != "rbg") rbg_m = 0;
-                                        string skun = dwxz["stawka_m"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string szpr = dwxz["ssl"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sksn = dwxz["stat_hd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string skun = dr["stawka_m"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string szpr = dr["ssl"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sksn = dr["stat_hd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         DateTime przeg = DateTime.MinValue;
                                         int vat = 23;
 
@@ -1314,46 +1314,46 @@ namespace elronex
                                     int i = m + m_;
                                     if (i < dte.Rows.Count)
                                     {
-                                        System.Data.DataRow dwxz = lista.Rows[i];
+                                        DataRow dr = lista.Rows[i];
 
-                                        int zlecenie = Convert.ToInt32(dwxz["zlecenie"]);
-                                        int pozycja = Convert.ToInt32(dwxz["pozycja"]);
-                                        int licz_porz = Convert.ToInt32(dwxz["licz_porz"]);
-                                        int indeks = Convert.ToInt32(dwxz["indeks"]);
-                                        string sspl = dwxz["kod_prod"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sosd = dwxz["nazwa"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sys = dwxz["jedn_miary"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int zlecenie = Convert.ToInt32(dr["zlecenie"]);
+                                        int pozycja = Convert.ToInt32(dr["pozycja"]);
+                                        int licz_porz = Convert.ToInt32(dr["licz_porz"]);
+                                        int indeks = Convert.ToInt32(dr["indeks"]);
+                                        string sspl = dr["kod_prod"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sosd = dr["nazwa"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sys = dr["jedn_miary"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         string rejestr = "C";
                                         decimal r_krd = 0;
-                                        decimal r_sr = Convert.ToDecimal(dwxz["rabat_dod"]);
-                                        decimal cap = Convert.ToDecimal(dwxz["wart_z"]);
-                                        decimal sys_n = Convert.ToDecimal(dwxz["ilosc"]);
-                                        decimal suppl_n = Convert.ToDecimal(dwxz["rezerwacja"]);
-                                        decimal suppl_3 = Convert.ToDecimal(dwxz["gotowe"]);
-                                        decimal suppl_1 = Convert.ToDecimal(dwxz["zamowiono"]);
-                                        decimal suppl_2 = Convert.ToDecimal(dwxz["realizacja"]);
-                                        decimal decim_4 = Convert.ToDecimal(dwxz["zwrot"]);
-                                        decimal decim_1 = Convert.ToDecimal(dwxz["cenaz"]);
-                                        decimal cen_n = Convert.ToDecimal(dwxz["cenar"]);
+                                        decimal r_sr = Convert.ToDecimal(dr["rabat_dod"]);
+                                        decimal cap = Convert.ToDecimal(dr["wart_z"]);
+                                        decimal sys_n = Convert.ToDecimal(dr["ilosc"]);
+                                        decimal suppl_n = Convert.ToDecimal(dr["rezerwacja"]);
+                                        decimal suppl_3 = Convert.ToDecimal(dr["gotowe"]);
+                                        decimal suppl_1 = Convert.ToDecimal(dr["zamowiono"]);
+                                        decimal suppl_2 = Convert.ToDecimal(dr["realizacja"]);
+                                        decimal decim_4 = Convert.ToDecimal(dr["zwrot"]);
+                                        decimal decim_1 = Convert.ToDecimal(dr["cenaz"]);
+                                        decimal cen_n = Convert.ToDecimal(dr["cenar"]);
                                         // Source cenas goes to the cenas column. It shares a
                                         // variable name with the hours used in the other line
                                         // types but holds a price here.
-                                        decimal rbg_n = Convert.ToDecimal(dwxz["cenas"]);
+                                        decimal rbg_n = Convert.ToDecimal(dr["cenas"]);
                                         int vat = 23;
-                                        int z_ktr = Convert.ToInt32(dwxz["magazyn"]);
-                                        string spcn = dwxz["uwagi"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string skun = dwxz["lokal"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int z_ktr = Convert.ToInt32(dr["magazyn"]);
+                                        string spcn = dr["uwagi"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string skun = dr["lokal"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         // The start and stop times are always DateTime.MinValue
                                         // for reservations.
                                         DateTime t_data = DateTime.MinValue;
                                         DateTime data_rej = DateTime.MinValue;
-                                        DateTime w_data = cv_tot(dwxz["data_rej"], dwxz["godz_rej"]);
-                                        DateTime zpd = cv_tot(dwxz["data_upd"], dwxz["godz_upd"]);
-                                        string sprk = dwxz["ext_op"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        int z_typ = cv_prac("D", Convert.ToInt32(dwxz["doradca"]));
-                                        string szpr = dwxz["ssl"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string scna = dwxz["stat_hd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                        string sksn = dwxz["stat_sp"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        DateTime w_data = cv_tot(dr["data_rej"], dr["godz_rej"]);
+                                        DateTime zpd = cv_tot(dr["data_upd"], dr["godz_upd"]);
+                                        string sprk = dr["ext_op"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        int z_typ = cv_prac("D", Convert.ToInt32(dr["doradca"]));
+                                        string szpr = dr["ssl"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string scna = dr["stat_hd"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
+                                        string sksn = dr["stat_sp"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                         DateTime przeg = DateTime.MinValue;
 
                                         sql += "(" + zlecenie.ToString() + ", " + pozycja.ToString() + ", " + licz_porz.ToString() + ", " + indeks.ToString() + ", '" + sspl.ToString() + "', '" + szpr + "', '" + sosd + "', '" + sys + "', '', '" + rejestr + "', ";
@@ -1443,15 +1443,15 @@ namespace elronex
                                     int k = m + m_;
                                     if (k < n)
                                     {
-                                        System.Data.DataRow dwxz = dta.Rows[k];
+                                        DataRow dr = dta.Rows[k];
                                         // Registration time is converted without a fallback. A bad
                                         // value here throws and ends the method.
-                                        DateTime upd = Convert.ToDateTime(dwxz["time_rej"]);
-                                        int fak_ew = Convert.ToInt32(dwxz["num_ewid"]);
+                                        DateTime upd = Convert.ToDateTime(dr["time_rej"]);
+                                        int fak_ew = Convert.ToInt32(dr["num_ewid"]);
                                         DateTime data_rej = DateTime.MinValue;
                                         try
                                         {
-                                            data_rej = Convert.ToDateTime(dwxz["data"]);
+                                            data_rej = Convert.ToDateTime(dr["data"]);
                                         }
                                         catch
                                         { }
@@ -1460,118 +1460,118 @@ namespace elronex
                                         {
                                             // The sale date falls back to the issue date when it
                                             // cannot be converted.
-                                            data = Convert.ToDateTime(dwxz["data_s"]);
+                                            data = Convert.ToDateTime(dr["data_s"]);
                                         }
                                         catch
                                         {
                                             data = data_rej;
                                         }
-                                        int systm = Convert.ToInt32(dwxz["faktura"]);
+                                        int systm = Convert.ToInt32(dr["faktura"]);
                                         // The year is converted to a 16-bit number, so values
                                         // outside ±32767 throw.
-                                        int rok = Convert.ToInt16(dwxz["rok"]);
-                                        string sdot = MySqlHelper.EscapeString(dwxz["opis"].ToString().Trim().Replace("'", "`"));
-                                        string skat = MySqlHelper.EscapeString(dwxz["opis_dod"].ToString().Trim().Replace("'", "`"));
-                                        string tabela = MySqlHelper.EscapeString(dwxz["rodzaj"].ToString().Trim());
-                                        string stat = MySqlHelper.EscapeString(dwxz["status"].ToString());
-                                        string sin = MySqlHelper.EscapeString(dwxz["num_dcap"].ToString().Trim().Replace("'", "`"));
-                                        decimal fak_n = Convert.ToDecimal(dwxz["wartosc"]);
+                                        int rok = Convert.ToInt16(dr["rok"]);
+                                        string sdot = MySqlHelper.EscapeString(dr["opis"].ToString().Trim().Replace("'", "`"));
+                                        string skat = MySqlHelper.EscapeString(dr["opis_dod"].ToString().Trim().Replace("'", "`"));
+                                        string tabela = MySqlHelper.EscapeString(dr["rodzaj"].ToString().Trim());
+                                        string stat = MySqlHelper.EscapeString(dr["status"].ToString());
+                                        string sin = MySqlHelper.EscapeString(dr["num_dcap"].ToString().Trim().Replace("'", "`"));
+                                        decimal fak_n = Convert.ToDecimal(dr["wartosc"]);
 
                                         // Net labour is the sum of the labour columns for each VAT
                                         // group, and parts are summed the same way. For example,
                                         // 1000 at 23 plus 200 at 8 gives wart_u 1200.
-                                        decimal fak_w = Convert.ToDecimal(dwxz["wart_r_23"]) + Convert.ToDecimal(dwxz["wart_r_22"]) + Convert.ToDecimal(dwxz["wart_r_8"]) + Convert.ToDecimal(dwxz["wart_r_7"]) + Convert.ToDecimal(dwxz["wart_r_0"]) + Convert.ToDecimal(dwxz["wart_r_zw"]) + Convert.ToDecimal(dwxz["wart_r_np"]);
-                                        decimal fak_p = Convert.ToDecimal(dwxz["wart_m_23"]) + Convert.ToDecimal(dwxz["wart_m_22"]) + Convert.ToDecimal(dwxz["wart_m_8"]) + Convert.ToDecimal(dwxz["wart_m_7"]) + Convert.ToDecimal(dwxz["wart_m_0"]) + Convert.ToDecimal(dwxz["wart_m_zw"]) + Convert.ToDecimal(dwxz["wart_m_np"]);
-                                        decimal fak_b = Convert.ToDecimal(dwxz["wart_r_obc"]);
-                                        decimal fak_q = Convert.ToDecimal(dwxz["wart_m_pom"]);
-                                        decimal fak_e = Convert.ToDecimal(dwxz["wart_m_lak"]);
+                                        decimal fak_w = Convert.ToDecimal(dr["wart_r_23"]) + Convert.ToDecimal(dr["wart_r_22"]) + Convert.ToDecimal(dr["wart_r_8"]) + Convert.ToDecimal(dr["wart_r_7"]) + Convert.ToDecimal(dr["wart_r_0"]) + Convert.ToDecimal(dr["wart_r_zw"]) + Convert.ToDecimal(dr["wart_r_np"]);
+                                        decimal fak_p = Convert.ToDecimal(dr["wart_m_23"]) + Convert.ToDecimal(dr["wart_m_22"]) + Convert.ToDecimal(dr["wart_m_8"]) + Convert.ToDecimal(dr["wart_m_7"]) + Convert.ToDecimal(dr["wart_m_0"]) + Convert.ToDecimal(dr["wart_m_zw"]) + Convert.ToDecimal(dr["wart_m_np"]);
+                                        decimal fak_b = Convert.ToDecimal(dr["wart_r_obc"]);
+                                        decimal fak_q = Convert.ToDecimal(dr["wart_m_pom"]);
+                                        decimal fak_e = Convert.ToDecimal(dr["wart_m_lak"]);
 
-                                        decimal fak_w7 = Convert.ToDecimal(dwxz["koszt_usl"]);
+                                        decimal fak_w7 = Convert.ToDecimal(dr["koszt_usl"]);
 
-                                        decimal vat_r = Convert.ToDecimal(dwxz["vat_23"]);
-                                        decimal vat_o = Convert.ToDecimal(dwxz["vat_22"]);
-                                        decimal vat_t = Convert.ToDecimal(dwxz["vat_8"]);
-                                        decimal vat_i = Convert.ToDecimal(dwxz["vat_7"]);
+                                        decimal vat_r = Convert.ToDecimal(dr["vat_23"]);
+                                        decimal vat_o = Convert.ToDecimal(dr["vat_22"]);
+                                        decimal vat_t = Convert.ToDecimal(dr["vat_8"]);
+                                        decimal vat_i = Convert.ToDecimal(dr["vat_7"]);
                                         // Total VAT adds the 23, 22, 8 and 7 groups. The 0, exempt
                                         // and not-taxed groups carry no VAT.
                                         decimal vat_n = vat_r + vat_o + vat_t + vat_i;
 
-                                        decimal rabat = Convert.ToDecimal(dwxz["rabat"]);
+                                        decimal rabat = Convert.ToDecimal(dr["rabat"]);
                                         // The discount is held between -99 and 999.
                                         rabat = Math.Min(Math.Max(rabat, -99), 999);
-                                        int z_ktr = Convert.ToInt32(dwxz["nabywca"]);
-                                        int z_gup = Convert.ToInt32(dwxz["odbiorca"]);
-                                        int z_typ = Convert.ToInt32(dwxz["platnik"]);
-                                        int z_tel = Convert.ToInt32(dwxz["platnik_2"]);
-                                        decimal tpl2 = Convert.ToDecimal(dwxz["platn_2"]);
-                                        int z_wyr = Convert.ToInt32(dwxz["typ_plat"]);
+                                        int z_ktr = Convert.ToInt32(dr["nabywca"]);
+                                        int z_gup = Convert.ToInt32(dr["odbiorca"]);
+                                        int z_typ = Convert.ToInt32(dr["platnik"]);
+                                        int z_tel = Convert.ToInt32(dr["platnik_2"]);
+                                        decimal tpl2 = Convert.ToDecimal(dr["platn_2"]);
+                                        int z_wyr = Convert.ToInt32(dr["typ_plat"]);
                                         // A space is appended so that the first character taken
                                         // for forma at 1345 exists even when the payment method is
                                         // empty.
-                                        string kor = dwxz["platnosc"].ToString() + " ";
-                                        DateTime zat = Convert.ToDateTime(dwxz["termin"]);
-                                        string sosd = MySqlHelper.EscapeString(dwxz["typ_zlec"].ToString());
-                                        string spos = MySqlHelper.EscapeString(dwxz["kontr_kat"].ToString().Trim());
+                                        string kor = dr["platnosc"].ToString() + " ";
+                                        DateTime zat = Convert.ToDateTime(dr["termin"]);
+                                        string sosd = MySqlHelper.EscapeString(dr["typ_zlec"].ToString());
+                                        string spos = MySqlHelper.EscapeString(dr["kontr_kat"].ToString().Trim());
                                         string sksn = "";
-                                        string szpr = MySqlHelper.EscapeString(dwxz["rejestr"].ToString().Trim());
-                                        int kp1 = Convert.ToInt32(dwxz["kod_sp"]);
-                                        int kp2 = Convert.ToInt32(dwxz["kod_rw"]);
+                                        string szpr = MySqlHelper.EscapeString(dr["rejestr"].ToString().Trim());
+                                        int kp1 = Convert.ToInt32(dr["kod_sp"]);
+                                        int kp2 = Convert.ToInt32(dr["kod_rw"]);
                                         int z_sys = 0;
                                         try
                                         {
-                                            z_sys = Convert.ToInt32(dwxz["logo_nr"]);
+                                            z_sys = Convert.ToInt32(dr["logo_nr"]);
                                         }
                                         catch
                                         { }
                                         int oddzial = 0;
                                         // The stored paid amount is the payment plus the
                                         // surcharge.
-                                        decimal zaplacono = Convert.ToDecimal(dwxz["zaplacono"]) + Convert.ToDecimal(dwxz["doplata"]);
-                                        DateTime dplat = Convert.ToDateTime(dwxz["dnia"]);
-                                        string ssp = MySqlHelper.EscapeString(dwxz["sprzedawca"].ToString().Replace("'", "`"));
+                                        decimal zaplacono = Convert.ToDecimal(dr["zaplacono"]) + Convert.ToDecimal(dr["doplata"]);
+                                        DateTime dplat = Convert.ToDateTime(dr["dnia"]);
+                                        string ssp = MySqlHelper.EscapeString(dr["sprzedawca"].ToString().Replace("'", "`"));
                                         int f_pkt = 0;
-                                        int pkt_in = Convert.ToInt32(dwxz["punkty_in"]);
-                                        int pkt_out = Convert.ToInt32(dwxz["punkty_out"]);
+                                        int pkt_in = Convert.ToInt32(dr["punkty_in"]);
+                                        int pkt_out = Convert.ToInt32(dr["punkty_out"]);
                                         // The points balance is points in minus points out. For
                                         // example, 50 − 20 gives 30.
                                         f_pkt = pkt_in - pkt_out;
-                                        string krf = MySqlHelper.EscapeString(dwxz["format"].ToString().Replace("'", "`"));
+                                        string krf = MySqlHelper.EscapeString(dr["format"].ToString().Replace("'", "`"));
                                         string krs = "PL";
-                                        string szk = dwxz["uwagi"].ToString().Replace("'", "`").Replace("\\", "/");
-                                        string opis_ust = MySqlHelper.EscapeString(dwxz["opis_ust"].ToString().Replace("'", "`"));
-                                        string stat_fisk = MySqlHelper.EscapeString(dwxz["stat_fisk"].ToString().Trim());
-                                        int zlecenie = Convert.ToInt32(dwxz["zlecenie"]);
-                                        int pozycja = Convert.ToInt32(dwxz["pozycja"]);
-                                        int z_zdb = Convert.ToInt32(dwxz["serwis"]);
+                                        string szk = dr["uwagi"].ToString().Replace("'", "`").Replace("\\", "/");
+                                        string opis_ust = MySqlHelper.EscapeString(dr["opis_ust"].ToString().Replace("'", "`"));
+                                        string stat_fisk = MySqlHelper.EscapeString(dr["stat_fisk"].ToString().Trim());
+                                        int zlecenie = Convert.ToInt32(dr["zlecenie"]);
+                                        int pozycja = Convert.ToInt32(dr["pozycja"]);
+                                        int z_zdb = Convert.ToInt32(dr["serwis"]);
                                         // The EU flag becomes "U" only when the source holds
                                         // exactly "T".
-                                        string unia = (dwxz["unia"].ToString() == "T" ? "U" : "");
-                                        decimal zal_n = Convert.ToDecimal(dwxz["zal_kwt"]);
-                                        decimal zal_v = Convert.ToDecimal(dwxz["zal_vat"]);
-                                        int zal_proc = Convert.ToInt32(dwxz["zal_proc"]);
-                                        string zal_opis = MySqlHelper.EscapeString(dwxz["zal_opis"].ToString().Replace("'", "`").Trim());
-                                        string zbiorcza = dwxz["zbiorcza"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string unia = (dr["unia"].ToString() == "T" ? "U" : "");
+                                        decimal zal_n = Convert.ToDecimal(dr["zal_kwt"]);
+                                        decimal zal_v = Convert.ToDecimal(dr["zal_vat"]);
+                                        int zal_proc = Convert.ToInt32(dr["zal_proc"]);
+                                        string zal_opis = MySqlHelper.EscapeString(dr["zal_opis"].ToString().Replace("'", "`").Trim());
+                                        string zbiorcza = dr["zbiorcza"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
                                         // Runs of ten spaces are removed, so padded fixed-width
                                         // text shrinks. The two parts are joined with a line
                                         // break.
-                                        string sdt = dwxz["opis_1"].ToString().Replace("'", "`").Replace("\\", "/").Trim().Replace("          ", "");
-                                        string ser = dwxz["opis_2"].ToString().Replace("'", "`").Replace("\\", "/").Trim().Replace("          ", "");
+                                        string sdt = dr["opis_1"].ToString().Replace("'", "`").Replace("\\", "/").Trim().Replace("          ", "");
+                                        string ser = dr["opis_2"].ToString().Replace("'", "`").Replace("\\", "/").Trim().Replace("          ", "");
                                         string opis_zb = (sdt.Length > 0 ? sdt + " " + Environment.NewLine : "") + (ser.Length > 0 ? ser : "");
-                                        string znr = dwxz["um_ser"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        string wns_nr = dwxz["wns_nr"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string znr = dr["um_ser"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string wns_nr = dr["wns_nr"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
                                         DateTime wns_data = DateTime.MinValue;
                                         try
                                         {
-                                            wns_data = Convert.ToDateTime(dwxz["wns_data"]);
+                                            wns_data = Convert.ToDateTime(dr["wns_data"]);
                                         }
                                         catch
                                         { }
-                                        int rec_i = Convert.ToInt32(dwxz["rozl_ne"]);
-                                        decimal sar = Convert.ToDecimal(dwxz["wart_gw_r"]);
-                                        decimal cap = Convert.ToDecimal(dwxz["wart_gw_o"]);
-                                        decimal cen = Convert.ToDecimal(dwxz["wart_gw_m"]);
-                                        decimal zzzz = Convert.ToDecimal(dwxz["wart_gw_a"]);
-                                        string info = dwxz["info"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        int rec_i = Convert.ToInt32(dr["rozl_ne"]);
+                                        decimal wart_gw_r = Convert.ToDecimal(dr["wart_gw_r"]);
+                                        decimal wart_gw_o = Convert.ToDecimal(dr["wart_gw_o"]);
+                                        decimal wart_gw_m = Convert.ToDecimal(dr["wart_gw_m"]);
+                                        decimal wart_gw_a = Convert.ToDecimal(dr["wart_gw_a"]);
+                                        string info = dr["info"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
 
                                         // A non-zero service cost is queued for this year and
                                         // later written as an extra turnover row with kind "F"
@@ -1605,7 +1605,7 @@ namespace elronex
                                         // for values below 1. For example, 0 gives ".00" and 0.5
                                         // gives ".50"; both are valid numeric literals in MySQL.
                                         sql += zal_n.ToString("#.00").Replace(",", ".") + ", " + zal_v.ToString("#.00").Replace(",", ".") + ", " + zal_proc.ToString() + ", " + zal_n.ToString("#.00").Replace(",", ".") + ", " + zal_v.ToString("#.00").Replace(",", ".") + ", '" + unia + "', '" + zal_opis + "', '" + zbiorcza + "', '" + opis_zb + "', ";
-                                        sql += "'" + znr + "', '" + wns_nr + "', '" + wns_data.ToShortDateString() + "', " + rec_i.ToString() + ", 0, " + sar.ToString().Replace(",", ".") + ", " + cap.ToString().Replace(",", ".") + ", " + cen.ToString().Replace(",", ".") + ", " + zzzz.ToString().Replace(",", ".") + ", 'PLN', '" + info + "')";
+                                        sql += "'" + znr + "', '" + wns_nr + "', '" + wns_data.ToShortDateString() + "', " + rec_i.ToString() + ", 0, " + wart_gw_r.ToString().Replace(",", ".") + ", " + wart_gw_o.ToString().Replace(",", ".") + ", " + wart_gw_m.ToString().Replace(",", ".") + ", " + wart_gw_a.ToString().Replace(",", ".") + ", 'PLN', '" + info + "')";
                                         if (m_ < (m_max - 1)) if (k < (n - 1)) sql += ", ";
                                     }
                                 }
@@ -1637,43 +1637,43 @@ namespace elronex
                                     int k = m + m_;
                                     if (k < n)
                                     {
-                                        System.Data.DataRow dwxz = dta.Rows[k];
+                                        DataRow dr = dta.Rows[k];
                                         DateTime upd = DateTime.MinValue;
                                         try
                                         {
-                                            upd = Convert.ToDateTime(dwxz["time_rej"]);
+                                            upd = Convert.ToDateTime(dr["time_rej"]);
                                         }
                                         catch
                                         { }
                                         DateTime data_rej = DateTime.MinValue;
                                         try
                                         {
-                                            data_rej = Convert.ToDateTime(dwxz["data"]);
+                                            data_rej = Convert.ToDateTime(dr["data"]);
                                         }
                                         catch
                                         { }
-                                        int fak_ew = Convert.ToInt32(dwxz["num_ewid"]);
+                                        int fak_ew = Convert.ToInt32(dr["num_ewid"]);
                                         string tabela = "S";
-                                        int z_zdb = Convert.ToInt32(dwxz["serwis"]);
+                                        int z_zdb = Convert.ToInt32(dr["serwis"]);
                                         // The VAT period is the year and month of the issue date.
                                         // A date that failed to convert gives year 1, month 1.
                                         int z_sys = data_rej.Year;
                                         int z_ktr = data_rej.Month;
                                         // Each VAT group adds labour and parts.
-                                        decimal fak_r = Convert.ToDecimal(dwxz["wart_r_23"]) + Convert.ToDecimal(dwxz["wart_m_23"]);
-                                        decimal fak_m = Convert.ToDecimal(dwxz["wart_r_22"]) + Convert.ToDecimal(dwxz["wart_m_22"]);
-                                        decimal fak_t = Convert.ToDecimal(dwxz["wart_r_8"]) + Convert.ToDecimal(dwxz["wart_m_8"]);
-                                        decimal fak_i = Convert.ToDecimal(dwxz["wart_r_7"]) + Convert.ToDecimal(dwxz["wart_m_7"]);
-                                        decimal fak_u = Convert.ToDecimal(dwxz["wart_r_0"]) + Convert.ToDecimal(dwxz["wart_m_0"]);
-                                        decimal fak_o = Convert.ToDecimal(dwxz["wart_r_zw"]) + Convert.ToDecimal(dwxz["wart_m_zw"]);
-                                        decimal fak_a = Convert.ToDecimal(dwxz["wart_r_np"]) + Convert.ToDecimal(dwxz["wart_m_np"]);
-                                        decimal vat_r = Convert.ToDecimal(dwxz["vat_23"]);
-                                        decimal vat_m = Convert.ToDecimal(dwxz["vat_22"]);
-                                        decimal vat_t = Convert.ToDecimal(dwxz["vat_8"]);
-                                        decimal vat_i = Convert.ToDecimal(dwxz["vat_7"]);
-                                        decimal zal_n = Convert.ToDecimal(dwxz["zal_kwt"]);
-                                        decimal zal_v = Convert.ToDecimal(dwxz["zal_vat"]);
-                                        int zal_proc = Convert.ToInt32(dwxz["zal_proc"]);
+                                        decimal fak_r = Convert.ToDecimal(dr["wart_r_23"]) + Convert.ToDecimal(dr["wart_m_23"]);
+                                        decimal fak_m = Convert.ToDecimal(dr["wart_r_22"]) + Convert.ToDecimal(dr["wart_m_22"]);
+                                        decimal fak_t = Convert.ToDecimal(dr["wart_r_8"]) + Convert.ToDecimal(dr["wart_m_8"]);
+                                        decimal fak_i = Convert.ToDecimal(dr["wart_r_7"]) + Convert.ToDecimal(dr["wart_m_7"]);
+                                        decimal fak_u = Convert.ToDecimal(dr["wart_r_0"]) + Convert.ToDecimal(dr["wart_m_0"]);
+                                        decimal fak_o = Convert.ToDecimal(dr["wart_r_zw"]) + Convert.ToDecimal(dr["wart_m_zw"]);
+                                        decimal fak_a = Convert.ToDecimal(dr["wart_r_np"]) + Convert.ToDecimal(dr["wart_m_np"]);
+                                        decimal vat_r = Convert.ToDecimal(dr["vat_23"]);
+                                        decimal vat_m = Convert.ToDecimal(dr["vat_22"]);
+                                        decimal vat_t = Convert.ToDecimal(dr["vat_8"]);
+                                        decimal vat_i = Convert.ToDecimal(dr["vat_7"]);
+                                        decimal zal_n = Convert.ToDecimal(dr["zal_kwt"]);
+                                        decimal zal_v = Convert.ToDecimal(dr["zal_vat"]);
+                                        int zal_proc = Convert.ToInt32(dr["zal_proc"]);
                                         // wartości umniejszające sumę sprzedaży o wpłaty zaliczkowe
                                         if (zal_n != 0)
                                         {
@@ -1793,75 +1793,75 @@ namespace elronex
                                     int k = m + m_;
                                     if (k < n)
                                     {
-                                        System.Data.DataRow dwxz = dtb.Rows[k];
+                                        DataRow dr = dtb.Rows[k];
 
-                                        string spos = dwxz["kod"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        string sosd = dwxz["opis"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        string skat = dwxz["opis_2"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        decimal ilosc = Convert.ToDecimal(dwxz["ilosc"]);
-                                        decimal cenar = Convert.ToDecimal(dwxz["cenar"]);
-                                        decimal cenas = Convert.ToDecimal(dwxz["cenas"]);
-                                        decimal cenaz = Convert.ToDecimal(dwxz["cenaz"]);
-                                        int vat = Convert.ToInt32(dwxz["vat"]);
-                                        decimal n_ilosc = Convert.ToDecimal(dwxz["n_ilosc"]);
-                                        decimal n_cenar = Convert.ToDecimal(dwxz["n_cenar"]);
-                                        decimal n_cenaz = Convert.ToDecimal(dwxz["n_cenaz"]);
-                                        int n_vat = Convert.ToInt32(dwxz["n_vat"]);
-                                        string spcn = MySqlHelper.EscapeString(dwxz["rodzaj"].ToString());
-                                        int num_ewid = Convert.ToInt32(dwxz["num_ewid"]);
+                                        string spos = dr["kod"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string sosd = dr["opis"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string skat = dr["opis_2"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        decimal ilosc = Convert.ToDecimal(dr["ilosc"]);
+                                        decimal cenar = Convert.ToDecimal(dr["cenar"]);
+                                        decimal cenas = Convert.ToDecimal(dr["cenas"]);
+                                        decimal cenaz = Convert.ToDecimal(dr["cenaz"]);
+                                        int vat = Convert.ToInt32(dr["vat"]);
+                                        decimal n_ilosc = Convert.ToDecimal(dr["n_ilosc"]);
+                                        decimal n_cenar = Convert.ToDecimal(dr["n_cenar"]);
+                                        decimal n_cenaz = Convert.ToDecimal(dr["n_cenaz"]);
+                                        int n_vat = Convert.ToInt32(dr["n_vat"]);
+                                        string spcn = MySqlHelper.EscapeString(dr["rodzaj"].ToString());
+                                        int num_ewid = Convert.ToInt32(dr["num_ewid"]);
                                         DateTime t2 = DateTime.MinValue;
                                         try
                                         {
-                                            t2 = Convert.ToDateTime(dwxz["data"]);
+                                            t2 = Convert.ToDateTime(dr["data"]);
                                         }
                                         catch
                                         { }
-                                        int kontrahent = Convert.ToInt32(dwxz["kontrahent"]);
-                                        int kp2 = Convert.ToInt32(dwxz["indeks"]);
-                                        string sta = dwxz["typ_oper"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        int kontrahent = Convert.ToInt32(dr["kontrahent"]);
+                                        int kp2 = Convert.ToInt32(dr["indeks"]);
+                                        string sta = dr["typ_oper"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
                                         // A line with a stock index and no type counts as a part,
                                         // "C".
                                         if ((sta.Length == 0) && (kp2 > 0)) sta = "C";
-                                        string des = dwxz["kategoria"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        string jedn = dwxz["jedn_miary"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        int mech_1 = cv_prac("M", Convert.ToInt32(dwxz["mechanik"]));
-                                        int mech_2 = cv_prac("M", Convert.ToInt32(dwxz["mech_2"]));
-                                        int mech_3 = cv_prac("M", Convert.ToInt32(dwxz["mech_3"]));
-                                        int mech_4 = cv_prac("M", Convert.ToInt32(dwxz["mech_4"]));
-                                        int mech_5 = cv_prac("M", Convert.ToInt32(dwxz["mech_5"]));
-                                        int udzial_2 = Convert.ToInt32(dwxz["udzial_2"]);
-                                        int udzial_3 = Convert.ToInt32(dwxz["udzial_3"]);
-                                        int udzial_4 = Convert.ToInt32(dwxz["udzial_4"]);
-                                        int udzial_5 = Convert.ToInt32(dwxz["udzial_5"]);
+                                        string des = dr["kategoria"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string jedn = dr["jedn_miary"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        int mech_1 = cv_prac("M", Convert.ToInt32(dr["mechanik"]));
+                                        int mech_2 = cv_prac("M", Convert.ToInt32(dr["mech_2"]));
+                                        int mech_3 = cv_prac("M", Convert.ToInt32(dr["mech_3"]));
+                                        int mech_4 = cv_prac("M", Convert.ToInt32(dr["mech_4"]));
+                                        int mech_5 = cv_prac("M", Convert.ToInt32(dr["mech_5"]));
+                                        int udzial_2 = Convert.ToInt32(dr["udzial_2"]);
+                                        int udzial_3 = Convert.ToInt32(dr["udzial_3"]);
+                                        int udzial_4 = Convert.ToInt32(dr["udzial_4"]);
+                                        int udzial_5 = Convert.ToInt32(dr["udzial_5"]);
                                         int udzial_1 = Math.Max(Math.Min(100 - (udzial_2 + udzial_3 + udzial_4 + udzial_5), 100), 0);
-                                        decimal zpr = Convert.ToDecimal(dwxz["stawka"]);
-                                        string kod_stawki = dwxz["kod_stawki"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        decimal koszt_op = Convert.ToDecimal(dwxz["koszt_op"]);
-                                        decimal rabat = Convert.ToDecimal(dwxz["rabat"]);
-                                        decimal rabat_dod = Convert.ToDecimal(dwxz["rabat_dod"]);
+                                        decimal zpr = Convert.ToDecimal(dr["stawka"]);
+                                        string kod_stawki = dr["kod_stawki"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        decimal koszt_op = Convert.ToDecimal(dr["koszt_op"]);
+                                        decimal rabat = Convert.ToDecimal(dr["rabat"]);
+                                        decimal rabat_dod = Convert.ToDecimal(dr["rabat_dod"]);
                                         DateTime data4 = DateTime.MinValue;
                                         try
                                         {
-                                            data4 = Convert.ToDateTime(dwxz["time_rej"]);
+                                            data4 = Convert.ToDateTime(dr["time_rej"]);
                                         }
                                         catch
                                         { }
-                                        int magazyn = Convert.ToInt32(dwxz["magazyn"]);
-                                        int typ_fak = Convert.ToInt32(dwxz["typ_rek"]);
-                                        int doradca = cv_prac("D", Convert.ToInt32(dwxz["doradca"]));
-                                        decimal ilosc_m = Convert.ToDecimal(dwxz["ilosc_m"]);
-                                        decimal cenar_m = Convert.ToDecimal(dwxz["cenar_m"]);
-                                        decimal n_ilosc_m = Convert.ToDecimal(dwxz["n_ilosc_m"]);
-                                        decimal n_cenar_m = Convert.ToDecimal(dwxz["n_cenar_m"]);
-                                        decimal stawka_m = Convert.ToDecimal(dwxz["stawka_m"]);
-                                        string ssp = MySqlHelper.EscapeString(dwxz["kod_staw_m"].ToString());
-                                        string szpr = dwxz["ryczalt"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        string sksn = dwxz["ssl"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        int magazyn = Convert.ToInt32(dr["magazyn"]);
+                                        int typ_fak = Convert.ToInt32(dr["typ_rek"]);
+                                        int doradca = cv_prac("D", Convert.ToInt32(dr["doradca"]));
+                                        decimal ilosc_m = Convert.ToDecimal(dr["ilosc_m"]);
+                                        decimal cenar_m = Convert.ToDecimal(dr["cenar_m"]);
+                                        decimal n_ilosc_m = Convert.ToDecimal(dr["n_ilosc_m"]);
+                                        decimal n_cenar_m = Convert.ToDecimal(dr["n_cenar_m"]);
+                                        decimal stawka_m = Convert.ToDecimal(dr["stawka_m"]);
+                                        string ssp = MySqlHelper.EscapeString(dr["kod_staw_m"].ToString());
+                                        string szpr = dr["ryczalt"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string sksn = dr["ssl"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
 
-                                        decimal rbg = Convert.ToDecimal(dwxz["rbg"]);
+                                        decimal rbg = Convert.ToDecimal(dr["rbg"]);
                                         // The second-set hours also read the rbg column, not an n_
                                         // column.
-                                        decimal n_rbg = Convert.ToDecimal(dwxz["rbg"]);
+                                        decimal n_rbg = Convert.ToDecimal(dr["rbg"]);
                                         // When hours are missing on a non-flat-rate line, they are
                                         // derived. For "rbg" units the hours equal the quantity.
                                         // Otherwise they are price divided by the hourly rate,
@@ -1889,22 +1889,22 @@ namespace elronex
                                                 if (zpr != 0) n_rbg = (n_cenar / zpr) * (n_ilosc < 0 ? -1 : 1);
                                             }
                                         }
-                                        int rec_i = Convert.ToInt32(dwxz["licz_porz"]);
-                                        string ks_w = dwxz["stat_hd"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        string ks_w2 = dwxz["kontr_kat"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
-                                        string fak_elx = "";
+                                        int rec_i = Convert.ToInt32(dr["licz_porz"]);
+                                        string ks_w = dr["stat_hd"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string ks_w2 = dr["kontr_kat"].ToString().Replace("'", "`").Replace("\\", "/").Trim();
+                                        string kat_2 = "";
                                         int rec_j = 0;
-                                        string xsr_id = "";
+                                        string typ_rek = "";
 
                                         // Records of type 2 produce two rows, marked "1" and "2".
                                         // The second row carries the n_ quantity, prices, VAT and
                                         // hours.
                                         bool obc = typ_fak == 2;
-                                        if (obc == true) xsr_id = "1";
-                                        sql += "(" + rec_j.ToString() + ", '" + xsr_id + "', " + rec_i.ToString() + ", " + num_ewid.ToString() + ", '" + t2.ToShortDateString() + "', '" + data4.ToString() + "', 0, ";
+                                        if (obc == true) typ_rek = "1";
+                                        sql += "(" + rec_j.ToString() + ", '" + typ_rek + "', " + rec_i.ToString() + ", " + num_ewid.ToString() + ", '" + t2.ToShortDateString() + "', '" + data4.ToString() + "', 0, ";
                                         sql += "'" + spcn + "', " + kontrahent.ToString() + ", '', " + kp2.ToString() + ", '" + spos + "', '" + sosd + (skat.Length > 0 ? Environment.NewLine + skat : "") + "', ";
                                         sql += ilosc.ToString().Replace(",", ".") + ", " + cenas.ToString().Replace(",", ".") + ", 'PLN', " + cenar.ToString().Replace(",", ".") + ", 'PLN', 1, " + cenar.ToString().Replace(",", ".") + ", ";
-                                        sql += cenaz.ToString().Replace(",", ".") + ", " + vat.ToString() + ", 0, '" + sta + "', '" + des + "', '" + jedn + "', '', '" + DateTime.MinValue.ToShortDateString() + "', '" + ks_w2 + "', '" + fak_elx + "', ";
+                                        sql += cenaz.ToString().Replace(",", ".") + ", " + vat.ToString() + ", 0, '" + sta + "', '" + des + "', '" + jedn + "', '', '" + DateTime.MinValue.ToShortDateString() + "', '" + ks_w2 + "', '" + kat_2 + "', ";
                                         sql += mech_1.ToString() + ", " + mech_2.ToString() + ", " + mech_3.ToString() + ", " + mech_4.ToString() + ", " + mech_5.ToString() + ", ";
                                         sql += udzial_1.ToString() + ", " + udzial_2.ToString() + ", " + udzial_3.ToString() + ", " + udzial_4.ToString() + ", " + udzial_5.ToString() + ", ";
                                         sql += zpr.ToString().Replace(",", ".") + ", '" + kod_stawki + "', " + koszt_op.ToString().Replace(",", ".") + ", '', '" + sksn + "', ";
@@ -1914,11 +1914,11 @@ namespace elronex
                                         sql += ilosc_m.ToString().Replace(",", ".") + ", " + cenar_m.ToString().Replace(",", ".") + ", " + stawka_m.ToString().Replace(",", ".") + ", '" + ssp + "', " + rbg.ToString("#0.000").Replace(",", ".") + ", '" + ks_w + "', '" + szpr + "')";
                                         if (obc == true)
                                         {
-                                            xsr_id = "2";
-                                            sql += ", (" + rec_j.ToString() + ", '" + xsr_id + "', " + rec_i.ToString() + ", " + num_ewid.ToString() + ", '" + t2.ToShortDateString() + "', '" + data4.ToString() + "', 0, ";
+                                            typ_rek = "2";
+                                            sql += ", (" + rec_j.ToString() + ", '" + typ_rek + "', " + rec_i.ToString() + ", " + num_ewid.ToString() + ", '" + t2.ToShortDateString() + "', '" + data4.ToString() + "', 0, ";
                                             sql += "'" + spcn + "', " + kontrahent.ToString() + ", '', " + kp2.ToString() + ", '" + spos + "', '" + sosd + (skat.Length > 0 ? Environment.NewLine + skat : "") + "', ";
                                             sql += n_ilosc.ToString().Replace(",", ".") + ", " + cenas.ToString().Replace(",", ".") + ", 'PLN', " + n_cenar.ToString().Replace(",", ".") + ", 'PLN', 1, " + n_cenar.ToString().Replace(",", ".") + ", ";
-                                            sql += n_cenaz.ToString().Replace(",", ".") + ", " + n_vat.ToString() + ", 0, '" + sta + "', '" + des + "', '" + jedn + "', '', '" + DateTime.MinValue.ToShortDateString() + "', '" + ks_w2 + "', '" + fak_elx + "', ";
+                                            sql += n_cenaz.ToString().Replace(",", ".") + ", " + n_vat.ToString() + ", 0, '" + sta + "', '" + des + "', '" + jedn + "', '', '" + DateTime.MinValue.ToShortDateString() + "', '" + ks_w2 + "', '" + kat_2 + "', ";
                                             sql += mech_1.ToString() + ", " + mech_2.ToString() + ", " + mech_3.ToString() + ", " + mech_4.ToString() + ", " + mech_5.ToString() + ", ";
                                             sql += udzial_1.ToString() + ", " + udzial_2.ToString() + ", " + udzial_3.ToString() + ", " + udzial_4.ToString() + ", " + udzial_5.ToString() + ", ";
                                             sql += zpr.ToString().Replace(",", ".") + ", '" + kod_stawki + "', " + koszt_op.ToString().Replace(",", ".") + ", '', '" + sksn + "', ";
@@ -2130,7 +2130,7 @@ namespace elronex
                                         string ncs = dta.Rows[k]["godzina"].ToString();
                                         // The visit moment is built from the date and the time
                                         // text through cv_tot.
-                                        DateTime cena = cv_tot((object)zld_d, ncs);
+                                        DateTime cena = cv_tot(zld_d, ncs);
                                         int czas = Convert.ToInt32(dta.Rows[k]["czas"]);
                                         int ktr = Convert.ToInt32(dta.Rows[k]["klient"]);
                                         int poz = Convert.ToInt32(dta.Rows[k]["pozycja"]);
@@ -2258,7 +2258,7 @@ namespace elronex
                                         string smet = MySqlHelper.EscapeString(dta.Rows[k]["status"].ToString());
                                         DateTime zpr = Convert.ToDateTime(dta.Rows[k]["termin"]);
                                         string ses = dta.Rows[k]["termin_g"].ToString();
-                                        DateTime termin = cv_tot((object)zpr, ses);
+                                        DateTime termin = cv_tot(zpr, ses);
                                         int czas = Convert.ToInt32(dta.Rows[k]["czas"]);
                                         string spos = MySqlHelper.EscapeString(dta.Rows[k]["typ_kontr"].ToString());
                                         int kontrahent = Convert.ToInt32(dta.Rows[k]["kontrahent"]);
@@ -2408,23 +2408,23 @@ namespace elronex
                                     int k = m + m_;
                                     if (k < n)
                                     {
-                                        System.Data.DataRow dwxz = dta.Rows[k];
-                                        System.DateTime dhjde = Convert.ToDateTime(dwxz["dnia"]);
-                                        string czas = dwxz["start"].ToString();
-                                        string czas1 = dwxz["stop"].ToString();
+                                        DataRow dr = dta.Rows[k];
+                                        DateTime dnia = Convert.ToDateTime(dr["dnia"]);
+                                        string czas = dr["start"].ToString();
+                                        string czas1 = dr["stop"].ToString();
                                         // A record with no stop time gets the start time.
                                         if (czas1.Length == 0)
                                         {
                                             czas1 = czas;
                                         }
-                                        DateTime czasd = cv_tot((object)dhjde, czas);
-                                        DateTime czasd1 = cv_tot((object)dhjde, czas1);
+                                        DateTime czasd = cv_tot(dnia, czas);
+                                        DateTime czasd1 = cv_tot(dnia, czas1);
                                         // A stop before the start is raised to the start, so the
                                         // duration is never negative.
                                         if (czasd1 < czasd) czasd1 = czasd;
-                                        int poz = Convert.ToInt32(dwxz["zlecenie"]);
-                                        int zlc = cv_prac("M", Convert.ToInt32(dwxz["mechanik"]));
-                                        int czynnosc = Convert.ToInt32(dwxz["czynnosc"]);
+                                        int poz = Convert.ToInt32(dr["zlecenie"]);
+                                        int zlc = cv_prac("M", Convert.ToInt32(dr["mechanik"]));
+                                        int czynnosc = Convert.ToInt32(dr["czynnosc"]);
                                         // Every record is written with status 'OLD'. The start and
                                         // stop times also fill time_rej and time_upd, and the
                                         // mechanic fills both staff columns.
