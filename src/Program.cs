@@ -390,8 +390,8 @@ namespace elronex
             // =======================
 
             int lic_m = Convert.ToInt32(args[6]);
-            EmptyDate = DateTime.Now.AddDays(-lic_m);
-            Console.WriteLine("Transfer historii od dnia: " + EmptyDate.ToShortDateString());
+            pocz_historii = DateTime.Now.AddDays(-lic_m);
+            Console.WriteLine("Transfer historii od dnia: " + pocz_historii.ToShortDateString());
 
             Console.WriteLine("Zamknij po zakończeniu: " + (args[7] == "T" ? "TAK" : "NIE"));
             // Only an exact upper-case "T" makes the tool skip the ENTER pauses. Any other value
@@ -423,13 +423,13 @@ namespace elronex
             FtrOnly = trs.Contains("O_FTR");
 
             // MAG must be at the start of the mode text, followed by one digit. That gives a
-            // warehouse number from 0 to 9. "MAG0" leaves MagazineNumber at 0, which the check
+            // warehouse number from 0 to 9. "MAG0" leaves nr_magazynu at 0, which the check
             // below treats as no warehouse limit.
             if (trs.PadRight(10).Substring(0, 3) == "MAG" && "0123456789".Contains(trs.PadRight(10).Substring(3, 1)))
-                MagazineNumber = Convert.ToInt32(trs.PadRight(10).Substring(3, 1));
+                nr_magazynu = Convert.ToInt32(trs.PadRight(10).Substring(3, 1));
 
-            if (MagazineNumber > 0)
-                Console.WriteLine("Ceny pobieraj tylko z magazynu nr: " + MagazineNumber.ToString());
+            if (nr_magazynu > 0)
+                Console.WriteLine("Ceny pobieraj tylko z magazynu nr: " + nr_magazynu.ToString());
             //************************************
             #endregion
 
@@ -532,9 +532,9 @@ namespace elronex
             MySqlDataAdapter trd = new MySqlDataAdapter("SELECT kod, old_kod_dr, old_kod_mc, old_kod_pr FROM CV_PRA", cn);
             try
             {
-                // If CV_PRA cannot be read, ProcessTable is left empty and the transfer still
+                // If CV_PRA cannot be read, tab_pra is left empty and the transfer still
                 // runs.
-                trd.Fill(ProcessTable);
+                trd.Fill(tab_pra);
             }
             catch { }
             // In SKASUJ mode the connection is still open from the start.
@@ -553,39 +553,38 @@ namespace elronex
                 // kill_all runs before either the drop or a transfer, so both start with the same
                 // database state.
                 kill_all(conn_str);
-                bool err_tr = false;
+                bool tr_ok = false;
 
                 if (tryb_drop)
                 {
                     Console.WriteLine("Czyszczenie bazy - usuwanie tabel\n" + mt0.ToString());
-                    err_tr = drop_all(conn_str);
+                    tr_ok = drop_all(conn_str);
                 }
                 else
                 {
-                    // An unknown program code leaves err_tr false, so it is logged as ERROR and
+                    // An unknown program code leaves tr_ok false, so it is logged as ERROR and
                     // reported as a failed transfer.
                     switch (tr)
                     {
-                        case "MGZ": err_tr = trans_MGZ(pth, conn_str); break;
-                        case "SRV": err_tr = trans_SRV(pth, conn_str); break;
-                        case "SPS": err_tr = trans_SPS(pth, conn_str); break;
-                        case "FTR": err_tr = trans_FTR(pth, conn_str); break;
-                        case "PRD": err_tr = trans_PRD(pth, conn_str); break;
-                        case "KASA": err_tr = trans_KAS(pth, conn_str); break;
-                        case "EST": err_tr = trans_EST(pth, conn_str); break;
+                        case "MGZ": tr_ok = trans_MGZ(pth, conn_str); break;
+                        case "SRV": tr_ok = trans_SRV(pth, conn_str); break;
+                        case "SPS": tr_ok = trans_SPS(pth, conn_str); break;
+                        case "FTR": tr_ok = trans_FTR(pth, conn_str); break;
+                        case "PRD": tr_ok = trans_PRD(pth, conn_str); break;
+                        case "KASA": tr_ok = trans_KAS(pth, conn_str); break;
+                        case "EST": tr_ok = trans_EST(pth, conn_str); break;
                         default: break;
                     }
                 }
                 string log_end = "";
 
-                // err_tr holds success despite its name: true is reported as completed and logged
-                // as OK.
-                if (err_tr)
+                // true is reported as completed and logged as OK.
+                if (tr_ok)
                     log_end = "\nStart: " + mt0.ToString() + ", Stop: " + DateTime.Now.ToString() + "  Transfer " + tr + " zakończony, wciśnij ENTER...";
                 else
                     log_end = "\nStart: " + mt0.ToString() + ", Stop: " + DateTime.Now.ToString() + "  Transfer " + tr + " nieudany(!), wciśnij ENTER...";
 
-                trace.zap_linia(err_tr ? "OK" : "ERROR");
+                trace.zap_linia(tr_ok ? "OK" : "ERROR");
                 Console.WriteLine(log_end);
                 if (!to_close)
                     Console.ReadKey();

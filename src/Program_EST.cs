@@ -255,11 +255,11 @@ namespace elronex
                                 decimal d_wd = Convert.ToDecimal(dw_1["z_w_pd"]);
                                 decimal d_ws = Convert.ToDecimal(dw_1["z_w_pnk"]);
                                 decimal d_uz = Convert.ToDecimal(dw_1["z_u"]);
-                                decimal d_us_scr = Convert.ToDecimal(dw_1["z_u_nk"]);
+                                decimal d_uz_nk = Convert.ToDecimal(dw_1["z_u_nk"]);
 
                                 if (t_dok == "PZ" || t_dok == "PW" || t_dok == "M+")
                                 {
-                                    d_wz = d_cw; d_wd = d_cd; d_ws = d_cs; d_uz = d_um; d_us_scr = d_us;
+                                    d_wz = d_cw; d_wd = d_cd; d_ws = d_cs; d_uz = d_um; d_uz_nk = d_us;
                                 }
                                 string t_dok_r = dw_1["dokument"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim();
                                 string p_poz = dw_1["podstawa1"].ToString().Trim().Replace("'", "`").Replace("\\", "/").Trim();
@@ -289,7 +289,7 @@ namespace elronex
                                 cpe = cpe + d_wd.ToString().Replace(",", ".") + ", ";
                                 cpe = cpe + d_ws.ToString().Replace(",", ".") + ", ";
                                 cpe = cpe + d_uz.ToString().Replace(",", ".") + ", ";
-                                cpe = cpe + d_us_scr.ToString().Replace(",", ".") + ", ";
+                                cpe = cpe + d_uz_nk.ToString().Replace(",", ".") + ", ";
 
                                 cpe = cpe + "'" + t_nos + "')";
 

@@ -39,7 +39,7 @@ namespace elronex
                 // transfer wpłat
 
                 // okresy roczne
-                int yr_start = EmptyDate.Year;
+                int yr_start = pocz_historii.Year;
                 int yr_stop = DateTime.Now.Year;
                 for (int i = yr_start; i <= yr_stop; i++)
                 {
@@ -155,7 +155,7 @@ namespace elronex
                 {
 
                     // transfer faktur - nagłówki
-                    sql = @"SELECT * FROM faktury WHERE data>{^" + EmptyDate.ToShortDateString() + "}";
+                    sql = @"SELECT * FROM faktury WHERE data>{^" + pocz_historii.ToShortDateString() + "}";
                     cmd = new OleDbCommand(sql, con);
                     ad.SelectCommand = cmd;
                     try
@@ -578,7 +578,7 @@ namespace elronex
                     // transfer faktur - obroty w faktura -
                     dt.Dispose();
                     dt_vat = new DataTable();
-                    sql = @"SELECT * FROM OBROTY WHERE data>{^" + EmptyDate.ToShortDateString() + "}";
+                    sql = @"SELECT * FROM OBROTY WHERE data>{^" + pocz_historii.ToShortDateString() + "}";
                     cmd = new OleDbCommand(sql, con);
                     ad.SelectCommand = cmd;
                     try
@@ -786,7 +786,7 @@ namespace elronex
                 // transfer kosztów
                 Console.Write("\nTransfer kosztów");
 
-                sql = "SELECT * FROM kntr_kst WHERE data>{^" + EmptyDate + "} ORDER BY num_ewid";
+                sql = "SELECT * FROM kntr_kst WHERE data>{^" + pocz_historii + "} ORDER BY num_ewid";
                 cmd = new OleDbCommand(sql, con);
                 ad.SelectCommand = cmd;
                 dt = new DataTable();

@@ -684,7 +684,7 @@ namespace elronex
                                 if (cn.State == ConnectionState.Open)
                                 {
                                     dttb = new DataTable();
-                                    sql = "SELECT * FROM magazyn WHERE first_op>{^" + EmptyDate.ToShortDateString() + "} OR data_d>{^" + EmptyDate.ToShortDateString() + "} OR stan>0 OR stan_wz>0";
+                                    sql = "SELECT * FROM magazyn WHERE first_op>{^" + pocz_historii.ToShortDateString() + "} OR data_d>{^" + pocz_historii.ToShortDateString() + "} OR stan>0 OR stan_wz>0";
 
                                     ad = new OleDbDataAdapter(sql, cn);
                                     ad.Fill(dttb);
@@ -812,9 +812,9 @@ namespace elronex
                                     }
 
                                     // Sale prices are written to the catalogue only for the chosen
-                                    // warehouse, or for every warehouse when MagazineNumber is 0.
+                                    // warehouse, or for every warehouse when nr_magazynu is 0.
                                     // A later warehouse overwrites the price of an earlier one.
-                                    if ((MagazineNumber == 0) || (MagazineNumber == mg))
+                                    if ((nr_magazynu == 0) || (nr_magazynu == mg))
                                     {
                                         sql = "UPDATE MGZ_KATALOG trg LEFT JOIN TCENY src ON trg.indeks=src.indeks ";
                                         sql += "SET trg.cenas=src.cena, trg.waluta_s='PLN' ";
@@ -1152,9 +1152,9 @@ namespace elronex
                         sqlc.Close();
 
                         Console.Write("\n\nTransfer zapisów CRM");
-                        // CRM notes are read year by year, from the year of EmptyDate to the
+                        // CRM notes are read year by year, from the year of pocz_historii to the
                         // current year, so that each read stays small.
-                        int crm_fr = EmptyDate.Year;
+                        int crm_fr = pocz_historii.Year;
                         int crm_to = DateTime.Now.Year;
 
                         try { sqlc.Open(); }
@@ -1318,7 +1318,7 @@ namespace elronex
                             if (d_all)
                             {
                                 Console.Write("\nTransfer faktur sprzedaży");
-                                sql = "SELECT * FROM faktury WHERE data>{^" + EmptyDate + "}";
+                                sql = "SELECT * FROM faktury WHERE data>{^" + pocz_historii + "}";
                                 ad = new OleDbDataAdapter(sql, cn);
                                 try { ad.Fill(dt_wf); }
                                 catch { }
@@ -1441,7 +1441,7 @@ namespace elronex
                                 dt_wf.Dispose();
 
                                 Console.Write("\nTransfer faktur zakupu");
-                                sql = "SELECT * FROM dostawy WHERE data>{^" + EmptyDate + "}";
+                                sql = "SELECT * FROM dostawy WHERE data>{^" + pocz_historii + "}";
                                 ad = new OleDbDataAdapter(sql, cn);
                                 try { ad.Fill(dt_wd); }
                                 catch { }
@@ -1571,7 +1571,7 @@ namespace elronex
                                 // The pass number picks the source: 0 reads zam_arco, 1 reads
                                 // zam_arcd and 2 reads wydania. W rows lack order-only columns, so
                                 // they get empty or minimum values.
-                                sql = "SELECT * FROM " + ((b_ar == "D") ? "zam_arcd" : ((b_ar == "W") ? "wydania" : "zam_arco")) + " WHERE data>{^" + EmptyDate + "}";
+                                sql = "SELECT * FROM " + ((b_ar == "D") ? "zam_arcd" : ((b_ar == "W") ? "wydania" : "zam_arco")) + " WHERE data>{^" + pocz_historii + "}";
                                 ad = new OleDbDataAdapter(sql, cn);
                                 try { ad.Fill(dt_za); }
                                 catch { }
@@ -1717,7 +1717,7 @@ namespace elronex
                                 dt_za.Dispose();
                             }
                         }
-                        n_rej = EmptyDate.Year;
+                        n_rej = pocz_historii.Year;
                         n_mag = DateTime.Now.Year;
 
                         Console.Write("\nTransfer dokumentów:");
@@ -1727,7 +1727,7 @@ namespace elronex
                             if (System.IO.File.Exists(path))
                             {
                                 // Each warehouse database is reopened for every year from the year
-                                // of EmptyDate to the current one.
+                                // of pocz_historii to the current one.
                                 for (int rk = n_rej; rk <= n_mag; rk++)
                                 {
                                     Console.WriteLine("\nMagazyn nr: " + mg.ToString() + ", Rok: " + rk.ToString() + " ");
@@ -2255,7 +2255,7 @@ namespace elronex
 
                         if (d_all)  // wpłaty
                         {
-                            n_rej = EmptyDate.Year;
+                            n_rej = pocz_historii.Year;
                             n_mag = DateTime.Now.Year;
                             path = pth + @"\MGZ.DBC";
 

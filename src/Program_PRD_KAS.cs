@@ -442,9 +442,9 @@ namespace elronex
                 if (sql_con.State == ConnectionState.Open)
                 {
                     // Braces with a caret form a FoxPro strict date literal, which expects year,
-                    // month, day order. Only invoices dated strictly after EmptyDate are read, and
+                    // month, day order. Only invoices dated strictly after pocz_historii are read, and
                     // the short date string must come out in that order under the current culture.
-                    form_sql = "SELECT * FROM faktury WHERE data>{^" + EmptyDate.ToShortDateString() + "}";
+                    form_sql = "SELECT * FROM faktury WHERE data>{^" + pocz_historii.ToShortDateString() + "}";
                     my_cmd = new OleDbCommand(form_sql, my_con);
                     my_adp.SelectCommand = my_cmd;
                     my_adp.Fill(my_dt);

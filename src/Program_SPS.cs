@@ -499,7 +499,7 @@ namespace elronex {
                     Console.Write("\n\nTransfer zapisów CRM");
 
                     //Zakres lat transferu
-                    int r_od = EmptyDate.Year;
+                    int r_od = pocz_historii.Year;
                     int r_do = DateTime.Now.Year;
 
                     //Nawiązanie połączenia z bazą MySQL
@@ -643,7 +643,7 @@ namespace elronex {
                     Console.Write("\n\nTransfer listy dokumentów");
 
                     //Zakres lat transferu
-                    int r_od = EmptyDate.Year;
+                    int r_od = pocz_historii.Year;
                     int r_do = DateTime.Now.Year;
 
                     //Nawiązanie połączenia z bazą MySQL
@@ -1168,7 +1168,7 @@ namespace elronex {
                 // Transfer listy zaliczek
                 if (!id_only) {
                     //Zakres lat transferu
-                    int r_od = EmptyDate.Year;
+                    int r_od = pocz_historii.Year;
                     int r_do = DateTime.Now.Year;
 
                     //Nawiązanie połączenia z bazą MySQL
@@ -1460,7 +1460,7 @@ namespace elronex {
                     // Koszty
 
                     //Zakres lat transferu
-                    int r_od = EmptyDate.Year;
+                    int r_od = pocz_historii.Year;
                     int r_do = DateTime.Now.Year;
 
                     //Nawiązanie połączenia z bazą MySQL
@@ -1662,7 +1662,7 @@ namespace elronex {
                 //Transfer listy kalkulacji
                 if (!id_only) {
                     //Zakres lat transferu
-                    int r_od = EmptyDate.Year;
+                    int r_od = pocz_historii.Year;
                     int r_do = DateTime.Now.Year;
 
                     //Nawiązanie połączenia z bazą MySQL
@@ -1836,7 +1836,7 @@ namespace elronex {
 
                 if (!id_only) {
                     //Zakres lat transferu
-                    int r_od = EmptyDate.Year;
+                    int r_od = pocz_historii.Year;
                     int r_do = DateTime.Now.Year;
 
                     //Nawiązanie połączenia z bazą MySQL
@@ -1930,7 +1930,7 @@ namespace elronex {
                 //Transfer listy umów
                 if (!id_only) {
                     //Zakres lat transferu
-                    int r_od = EmptyDate.Year;
+                    int r_od = pocz_historii.Year;
                     int r_do = DateTime.Now.Year;
 
                     //Nawiązanie połączenia z bazą MySQL

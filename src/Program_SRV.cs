@@ -1386,7 +1386,7 @@ namespace elronex
                 if (m_evb)
                 {
                     // new SRV_FAKTURY
-                    int rok_min = EmptyDate.Year;
+                    int rok_min = pocz_historii.Year;
                     int rok_max = DateTime.Now.Year;
 
                     // connect to MySQL
@@ -1400,7 +1400,7 @@ namespace elronex
                     if (mycon.State == System.Data.ConnectionState.Open)
                     {
                         // Invoices, VAT and turnover are handled one calendar year at a time, from
-                        // EmptyDate's year up to the current year.
+                        // pocz_historii's year up to the current year.
                         for (int rok_f = rok_min; rok_f <= rok_max; rok_f++)
                         {
                             // new cost structure
@@ -1582,8 +1582,8 @@ namespace elronex
                                             koszt.num_ewid = fak_ew;
                                             koszt.data = data_rej;
                                             koszt.time_rej = upd;
-                                            koszt.ServiceCost = fak_w7;
-                                            koszt.Kind = "F" + tabela;
+                                            koszt.koszt_usl = fak_w7;
+                                            koszt.rodzaj = "F" + tabela;
                                             koszt.kontrahent = z_ktr;
                                             inne_koszty.Add(koszt);
                                         }
@@ -1960,12 +1960,12 @@ namespace elronex
                                     sql += "(0, '', 999, " + koszt.num_ewid.ToString() + ", '" + koszt.data.ToShortDateString() + "', '" + koszt.time_rej.ToString() + "', 0, ";
                                     // Each cost row has licz_porz 999, index 99999999 and code
                                     // KOSZTY, so these rows can be told apart from real lines.
-                                    sql += "'" + koszt.Kind + "', " + koszt.kontrahent.ToString() + ", '', 99999999, 'KOSZTY', 'Części typu koszt', ";
+                                    sql += "'" + koszt.rodzaj + "', " + koszt.kontrahent.ToString() + ", '', 99999999, 'KOSZTY', 'Części typu koszt', ";
                                     sql += "1, 0, 'PLN', 0, 'PLN', 1, 0, ";
-                                    sql += koszt.ServiceCost.ToString().Replace(",", ".") + ", 23, 0, 'C', '', 'szt.', '', '" + DateTime.MinValue.ToShortDateString() + "', '', '', ";
+                                    sql += koszt.koszt_usl.ToString().Replace(",", ".") + ", 23, 0, 'C', '', 'szt.', '', '" + DateTime.MinValue.ToShortDateString() + "', '', '', ";
                                     // The cost amount fills cenaz, stawka and koszt_op. The row
                                     // type is "C" and the VAT rate 23.
-                                    sql += koszt.ServiceCost.ToString().Replace(",", ".") + ", 'D', " + koszt.ServiceCost.ToString().Replace(",", ".") + ", 'K', '', ";
+                                    sql += koszt.koszt_usl.ToString().Replace(",", ".") + ", 'D', " + koszt.koszt_usl.ToString().Replace(",", ".") + ", 'K', '', ";
                                     sql += "0, 0, 0, 0, ";
                                     sql += "0, 0, 0, '0', 0, '', ''), ";
                                 }
@@ -2080,7 +2080,7 @@ namespace elronex
                     // schedul
                     Console.Write("\n\nTransfer grafika wizyt");
 
-                    int rok_min = EmptyDate.Year;
+                    int rok_min = pocz_historii.Year;
                     int rok_max = DateTime.Now.Year;
 
                     // connect to MySQL
@@ -2210,7 +2210,7 @@ namespace elronex
                 {
                     // crm
                     Console.Write("\n\nTransfer zapisów CRM");
-                    int rok_min = EmptyDate.Year;
+                    int rok_min = pocz_historii.Year;
                     int rok_max = DateTime.Now.Year;
                     // connect to MySQL
                     try
@@ -2364,7 +2364,7 @@ namespace elronex
                     // zegar czasu pracy
                     Console.Write("\n\nTransfer zapisów zegara czasu pracy");
 
-                    int rok_min = EmptyDate.Year;
+                    int rok_min = pocz_historii.Year;
                     int rok_max = DateTime.Now.Year;
 
                     // connect to MySQL

@@ -13,7 +13,7 @@ namespace elronex
     partial class Program
     {
         static public string Version = "4.64"; 
-        static public DateTime EmptyDate = DateTime.MinValue;
+        static public DateTime pocz_historii = DateTime.MinValue;
 
         static string msq_name = "nazwa_serwera";
         static string msq_baza = "nazwa_bazy";
@@ -43,7 +43,7 @@ namespace elronex
         static public bool EvbMode = false;
         static public string tryb_spec = "";
         static public bool tryb_drop = false;
-        static public DataTable ProcessTable = new DataTable();
+        static public DataTable tab_pra = new DataTable();
         static public DataTable tbo_SPS = new DataTable();
         static DataTable tab_opc = new DataTable();
         static DataTable tab_par = new DataTable();
@@ -53,7 +53,7 @@ namespace elronex
         static public DateTime min_dat = new DateTime(1991, 1, 1);
         static public int glob_vat = 23;
         static public bool CommissionMode = false;
-        static public int MagazineNumber = 0;
+        static public int nr_magazynu = 0;
         static public bool FtrOnly = false;
 
         static string SystemVersion = "x.xx";
@@ -90,9 +90,9 @@ namespace elronex
             int ret = 0;
             DataRow[] dra;
             if (tp == "M" || tp == "D")
-                dra = ProcessTable.Select("old_kod_dr=" + kdo.ToString() + " OR old_kod_mc=" + kdo.ToString(), "");
+                dra = tab_pra.Select("old_kod_dr=" + kdo.ToString() + " OR old_kod_mc=" + kdo.ToString(), "");
             else
-                dra = ProcessTable.Select("old_kod_pr=" + kdo.ToString(), "");
+                dra = tab_pra.Select("old_kod_pr=" + kdo.ToString(), "");
 
             if (dra.Length > 0)
             {
@@ -282,10 +282,10 @@ namespace elronex
     class one_koszt
     {
         public int num_ewid;
-        public decimal ServiceCost;
+        public decimal koszt_usl;
         public DateTime data = DateTime.MinValue;
         public DateTime time_rej = DateTime.MinValue;
         public int kontrahent;
-        public string Kind = "";
+        public string rodzaj = "";
     }
 }
