@@ -1,11 +1,6 @@
 using System;
-using System.Linq;
-using System.Text;
 using System.Data;
-using MySql.Data;
 using MySql.Data.MySqlClient;
-using System.Data.Odbc;
-using System.Data.OleDb;
 
 
 namespace elronex

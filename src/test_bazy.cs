@@ -1,5 +1,4 @@
-using System.Data;
-using System.Data.SqlClient;
+using MySql.Data.MySqlClient;
 
 namespace elronex
 {
@@ -146,12 +145,10 @@ namespace elronex
         /// </summary>
         public static System.Collections.ArrayList tb_baz(string con_s)
         {
-            System.Data.DataTable db = new System.Data.DataTable();
             // Entries are the raw values of the first column, not converted to string, so callers
             // cast them when comparing with tablice().
             System.Collections.ArrayList tab_ = new System.Collections.ArrayList();
-            MySql.Data.MySqlClient.MySqlConnection con =
-                new MySql.Data.MySqlClient.MySqlConnection(con_s);
+            MySqlConnection con = new MySqlConnection(con_s);
 
             // SHOW TABLES lists only the default database of the connection, so con_s must name a
             // database.
@@ -161,8 +158,7 @@ namespace elronex
             try
             {
                 con.Open();
-                MySql.Data.MySqlClient.MySqlDataReader rdr =
-                    new MySql.Data.MySqlClient.MySqlCommand(ss, con).ExecuteReader();
+                MySqlDataReader rdr = new MySqlCommand(ss, con).ExecuteReader();
                 while (rdr.Read())
                 {
                     tab_.Add(rdr[0]);
