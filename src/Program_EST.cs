@@ -79,26 +79,26 @@ namespace elronex
                                 string t_uws = "";
                                 int t_mag = 0;
                                 string t_dz1 = dw_1["dzial"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                DateTime t_zdt = new DateTime(1899, 12, 31);
+                                DateTime t_zdt = time_baz;
                                 try { t_zdt = Convert.ToDateTime(dw_1["z_dnia"]); }
                                 catch { }
                                 string p_zd1 = dw_1["podstawa1"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
-                                DateTime t_ddt = new DateTime(1899, 12, 31);
+                                DateTime t_ddt = time_baz;
                                 try { t_ddt = Convert.ToDateTime(dw_1["do_dnia"]); }
                                 catch { }
                                 string p_dd1 = dw_1["podstawa3"].ToString().Trim().Replace("'", "`").Replace("\\", "/");
                                 decimal t_amo = Convert.ToDecimal(dw_1["wskaznik"]);
                                 decimal t_val = Convert.ToDecimal(dw_1["stawka"]);
-                                DateTime t_udt = new DateTime(1899, 12, 31);
+                                DateTime t_udt = time_baz;
                                 try { t_udt = Convert.ToDateTime(dw_1["start_ew"]); }
                                 catch { }
-                                DateTime t_uum = new DateTime(1899, 12, 31);
+                                DateTime t_uum = time_baz;
                                 try { t_uum = Convert.ToDateTime(dw_1["start_um"]); }
                                 catch { }
-                                DateTime dw_rej = new DateTime(1899, 12, 31);
+                                DateTime dw_rej = time_baz;
                                 try { dw_rej = Convert.ToDateTime(dw_1["time_rej"]); }
                                 catch { }
-                                DateTime dw_mod = new DateTime(1899, 12, 31);
+                                DateTime dw_mod = time_baz;
                                 try { dw_mod = Convert.ToDateTime(dw_1["time_upd"]); }
                                 catch { }
                                

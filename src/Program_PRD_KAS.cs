@@ -176,7 +176,7 @@ namespace elronex
                         string numer_zlec = dr1["num_zam"].ToString().Replace("'", "`").Replace(@"\", "/").Trim();
                         // The start value of DateTime.MinValue is kept whenever the source value
                         // cannot be read.
-                        DateTime dt_real_kon = DateTime.MinValue; try { DateTime test = Convert.ToDateTime(dr1["time_kon"]); } catch { }
+                        DateTime dt_real_kon = DateTime.MinValue; try { dt_real_kon = Convert.ToDateTime(dr1["time_kon"]); } catch { }
                         string prm = "@r" + i + "_";
                         // The first row gets no leading comma, and every later row is prefixed
                         // with one.
@@ -242,7 +242,7 @@ namespace elronex
                         op_kod = Convert.ToInt32(dr1["operacja"]);
                         idm_op = Convert.ToInt32(dr1["lp"]);
                         maszyna = Convert.ToInt32(dr1["maszyna"]);
-                        data_wykon = DateTime.MinValue; try { DateTime test = Convert.ToDateTime(dr1["data"]); } catch { }
+                        data_wykon = DateTime.MinValue; try { data_wykon = Convert.ToDateTime(dr1["data"]); } catch { }
                         // If data_start cannot be read, data_kon stays MinValue and goes into both
                         // time fields.
                         data_kon = DateTime.MinValue; try { data_kon = Convert.ToDateTime(dr1["data_start"]); } catch { }
