@@ -22,9 +22,9 @@ namespace elronex
             string sql = "";
             string src = "";
 
-            System.Data.DataTable dta = null;
-            System.Data.DataTable dtb = null;
-            System.Data.DataTable lista;
+            DataTable dta = null;
+            DataTable dtb = null;
+            DataTable lista;
             OleDbConnection con;
             OleDbCommand cmda;
             OleDbDataAdapter da = new OleDbDataAdapter();
@@ -45,8 +45,8 @@ namespace elronex
             // Visual FoxPro OLE DB provider.
             src = pth + "\\SRV.DBC";
 
-            dta = new System.Data.DataTable();
-            dtb = new System.Data.DataTable();
+            dta = new DataTable();
+            dtb = new DataTable();
             con = new OleDbConnection("Provider=VFPOLEDB.1;Data Source=" + src);
             con.Open();
 
@@ -80,7 +80,7 @@ namespace elronex
                         // neighbouring windows never share a code and code 0 is never read.
                         sql = "SELECT * FROM odbiorcy WHERE kod>" + z_beg.ToString() + " AND kod<=" + (z_beg + 1000).ToString() + " ORDER BY kod";
                         da = new OleDbDataAdapter(sql, con);
-                        dta = new System.Data.DataTable();
+                        dta = new DataTable();
                         try
                         {
                             // A failed fill leaves the table empty, and that window is skipped
@@ -101,7 +101,7 @@ namespace elronex
                         }
                         catch
                         { }
-                        if (mycon.State == System.Data.ConnectionState.Open)
+                        if (mycon.State == ConnectionState.Open)
                         {
                             for (int i = 0; i < n; i++)
                             {
@@ -271,7 +271,7 @@ namespace elronex
 
                     // main
                     Console.Write("\nTransfer listy pojazdów SRV");
-                    dta = new System.Data.DataTable();
+                    dta = new DataTable();
                     // Vehicles are read in one fill, ordered by position number. A fill error here
                     // is not caught and ends the method.
                     sql = "SELECT * FROM main ORDER BY pozycja";
@@ -290,7 +290,7 @@ namespace elronex
                     }
                     catch
                     { }
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         int m = 0;
                         // Rows are sent 100 at a time (m_max). m always moves by m_max, so every
@@ -529,7 +529,7 @@ namespace elronex
 
                     // jednost
                     Console.Write("\nTransfer wycen dla modeli");
-                    System.Data.DataTable jtab = new System.Data.DataTable();
+                    DataTable jtab = new DataTable();
                     // Only these columns are read, and the price list is kept in
                     // model-then-operation order.
                     sql = "SELECT model_typ, operacja, jednostki, kwota, stawka, stawka_m FROM jednost ORDER BY model_typ, operacja";
@@ -548,7 +548,7 @@ namespace elronex
                     }
                     catch
                     { }
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         int m = 0;
                         while (m < jtab.Rows.Count)
@@ -589,7 +589,7 @@ namespace elronex
 
                     // deks
                     Console.Write("\nTransfer kategorii zleceń");
-                    System.Data.DataTable dkat = new System.Data.DataTable();
+                    DataTable dkat = new DataTable();
                     sql = "SELECT * FROM deks ORDER BY kod";
                     da = new OleDbDataAdapter(sql, con);
                     da.Fill(dkat);
@@ -607,7 +607,7 @@ namespace elronex
                     }
                     catch
                     { }
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         // Categories are few, so each is inserted with its own statement, with one
                         // dot per row.
@@ -663,7 +663,7 @@ namespace elronex
 
                     // operacje
                     Console.Write("\nTransfer katalogu usług");
-                    System.Data.DataTable oper = new System.Data.DataTable();
+                    DataTable oper = new DataTable();
                     // This catalogue table is also used later to look up descriptions for order
                     // lines. It has to be filled before the order section runs.
                     sql = "SELECT kod, opis_1, opis_2, status, max_rab, stawka, stawka_m, ryczalt FROM operacje ORDER BY kod";
@@ -680,7 +680,7 @@ namespace elronex
                     }
                     catch
                     { }
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         int m = 0;
                         while (m < oper.Rows.Count)
@@ -751,8 +751,8 @@ namespace elronex
                     int zakres = 1000;
 
                     // SrvStawki
-                    System.Data.DataTable dsta = new System.Data.DataTable();
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    DataTable dsta = new DataTable();
+                    if (mycon.State == ConnectionState.Open)
                     {
                         // Labour rates are read back from the target MySQL table, so that table
                         // must already hold rates before orders are copied. Without it, every rate
@@ -770,7 +770,7 @@ namespace elronex
                     for (int z_beg = 0; z_beg <= max_zl; z_beg += zakres)
                     {
                         Console.Write(".");
-                        dta = new System.Data.DataTable();
+                        dta = new DataTable();
                         // Headers, operations, extra lines and reservations all use the same
                         // exclusive/inclusive number window, so each window moves one complete
                         // block of orders.
@@ -790,7 +790,7 @@ namespace elronex
                         da.Dispose();
                         lista = dta;
                         n = dta.Rows.Count;
-                        if (mycon.State == System.Data.ConnectionState.Open)
+                        if (mycon.State == ConnectionState.Open)
                         {
                             m_max = 100;
                             int m = 0;
@@ -969,7 +969,7 @@ namespace elronex
                         }
 
                         // zlec_op
-                        System.Data.DataTable dzo = new System.Data.DataTable();
+                        DataTable dzo = new DataTable();
                         // Operation lines for the same window of order numbers as the headers just
                         // sent.
                         sql = "SELECT * FROM zlec_op WHERE zlecenie>" + z_beg.ToString() + " AND zlecenie<=" + (z_beg + zakres).ToString() + " ORDER BY zlecenie ";
@@ -986,7 +986,7 @@ namespace elronex
                         da.Dispose();
                         lista = dzo;
                         n = dzo.Rows.Count;
-                        if (mycon.State == System.Data.ConnectionState.Open)
+                        if (mycon.State == ConnectionState.Open)
                         {
                             int m = 0;
                             while (m < n)
@@ -1144,7 +1144,7 @@ namespace elronex
                         }
 
                         // zlec_dod
-                        System.Data.DataTable dzd = new System.Data.DataTable();
+                        DataTable dzd = new DataTable();
                         // Extra lines for the same window go into the same detail table. Their
                         // code comes from oper_mb and their description from the line itself.
                         sql = "SELECT * FROM zlec_dod WHERE zlecenie>" + z_beg.ToString() + " AND zlecenie<=" + (z_beg + zakres).ToString() + " ORDER BY zlecenie ";
@@ -1161,7 +1161,7 @@ namespace elronex
                         da.Dispose();
                         lista = dzd;
                         n = dzd.Rows.Count;
-                        if (mycon.State == System.Data.ConnectionState.Open)
+                        if (mycon.State == ConnectionState.Open)
                         {
                             int m = 0;
                             while (m < n)
@@ -1281,7 +1281,7 @@ namespace elronex
                         }
 
                         // rezerw
-                        System.Data.DataTable dte = new System.Data.DataTable();
+                        DataTable dte = new DataTable();
                         // Part reservations for the same window go into the same detail table as
                         // type "C" lines.
                         sql = "SELECT * FROM rezerw WHERE zlecenie>" + z_beg.ToString() + " AND zlecenie<=" + (z_beg + zakres).ToString() + " ORDER BY zlecenie ";
@@ -1298,7 +1298,7 @@ namespace elronex
                         da.Dispose();
                         lista = dte;
                         n = dte.Rows.Count;
-                        if (mycon.State == System.Data.ConnectionState.Open)
+                        if (mycon.State == ConnectionState.Open)
                         {
                             int m = 0;
                             while (m < n)
@@ -1397,7 +1397,7 @@ namespace elronex
                     catch
                     { }
 
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         // Invoices, VAT and turnover are handled one calendar year at a time, from
                         // pocz_historii's year up to the current year.
@@ -1417,7 +1417,7 @@ namespace elronex
                             sql = "SELECT * FROM faktury WHERE data>={^" + dnia1.ToShortDateString() + "} AND data<={^" + dnia2.ToShortDateString() + "}";
                             cmda = new OleDbCommand(sql, con);
                             da.SelectCommand = cmda;
-                            dta = new System.Data.DataTable();
+                            dta = new DataTable();
                             try
                             {
                                 // A failed fill leaves the year empty, and the VAT pass below then
@@ -1770,7 +1770,7 @@ namespace elronex
                             sql = "SELECT * FROM obroty WHERE data>={^" + dnia1.ToShortDateString() + "} AND data<={^" + dnia2.ToShortDateString() + "}";
                             cmda = new OleDbCommand(sql, con);
                             da.SelectCommand = cmda;
-                            dtb = new System.Data.DataTable();
+                            dtb = new DataTable();
                             try
                             {
                                 da.Fill(dtb);
@@ -2000,7 +2000,7 @@ namespace elronex
                         }
                         catch
                         { }
-                        if (mycon.State == System.Data.ConnectionState.Open)
+                        if (mycon.State == ConnectionState.Open)
                         {
                             // fak_id for SRV_OBROTY
                             Console.Write("Weryfikacja ID... O...");
@@ -2042,7 +2042,7 @@ namespace elronex
                         }
                         catch
                         { }
-                        if (mycon.State == System.Data.ConnectionState.Open)
+                        if (mycon.State == ConnectionState.Open)
                         {
                             // VAT
                             Console.Write("V...");
@@ -2091,7 +2091,7 @@ namespace elronex
                     catch
                     { }
 
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         for (int rok_g = rok_min; rok_g <= rok_max; rok_g++)
                         {
@@ -2104,7 +2104,7 @@ namespace elronex
                             sql = "SELECT * FROM schedul WHERE data>={^" + dnia1.ToShortDateString() + "} AND data<={^" + dnia2.ToShortDateString() + "}";
                             cmda = new OleDbCommand(sql, con);
                             da.SelectCommand = cmda;
-                            dta = new System.Data.DataTable();
+                            dta = new DataTable();
                             try
                             {
                                 da.Fill(dta);
@@ -2126,7 +2126,7 @@ namespace elronex
                                     int k = m + m_;
                                     if (k < n)
                                     {
-                                        System.DateTime zld_d = Convert.ToDateTime(dta.Rows[k]["data"]);
+                                        DateTime zld_d = Convert.ToDateTime(dta.Rows[k]["data"]);
                                         string ncs = dta.Rows[k]["godzina"].ToString();
                                         // The visit moment is built from the date and the time
                                         // text through cv_tot.
@@ -2219,7 +2219,7 @@ namespace elronex
                     }
                     catch
                     { }
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         for (int rok_c = rok_min; rok_c <= rok_max; rok_c++)
                         {
@@ -2232,7 +2232,7 @@ namespace elronex
                             sql = "SELECT * FROM crm WHERE time_rej>={^" + dnia1.ToShortDateString() + "} AND time_rej<{^" + dnia2.AddDays(1).ToShortDateString() + "}";
                             cmda = new OleDbCommand(sql, con);
                             da.SelectCommand = cmda;
-                            dta = new System.Data.DataTable();
+                            dta = new DataTable();
                             try
                             {
                                 da.Fill(dta);
@@ -2375,7 +2375,7 @@ namespace elronex
                     catch
                     { }
 
-                    if (mycon.State == System.Data.ConnectionState.Open)
+                    if (mycon.State == ConnectionState.Open)
                     {
                         for (int rok_z = rok_min; rok_z <= rok_max; rok_z++)
                         {
@@ -2388,7 +2388,7 @@ namespace elronex
                             sql = "SELECT * FROM LISTA_ZL WHERE dnia>={^" + dnia1.ToShortDateString() + "} AND dnia<{^" + dnia2.AddDays(1).ToShortDateString() + "}";
                             cmda = new OleDbCommand(sql, con);
                             da.SelectCommand = cmda;
-                            dta = new System.Data.DataTable();
+                            dta = new DataTable();
                             try
                             {
                                 da.Fill(dta);
