@@ -575,8 +575,8 @@ namespace elronex
                                     // uzup is padded to at least 5 characters. Character 0 goes to
                                     // status, character 1 to flaga and characters 2-3 to grupa.
                                     string va_uzp = dttbv.Rows[c_rk]["uzup"].ToString().Replace("'", "`").Replace(@"\", "/") + "     ";
-                                    string va_gzm = System.Convert.ToInt32(dttbv.Rows[c_rk]["grupa_zam"]).ToString().Replace(@"\", "/");
-                                    string va_grb = System.Convert.ToInt32(dttbv.Rows[c_rk]["grupa_rem"]).ToString().Replace(@"\", "/");
+                                    string va_gzm = Convert.ToInt32(dttbv.Rows[c_rk]["grupa_zam"]).ToString().Replace(@"\", "/");
+                                    string va_grb = Convert.ToInt32(dttbv.Rows[c_rk]["grupa_rem"]).ToString().Replace(@"\", "/");
                                     string va_bkp = dttbv.Rows[c_rk]["status_1"].ToString().Replace(@"\", "/");
                                     string va_prm = sql_txt(dttbv.Rows[c_rk]["status_2"].ToString().Replace(@"\", "/"));
                                     string va_nrb = dttbv.Rows[c_rk]["status_3"].ToString().Replace(@"\", "/");
@@ -669,7 +669,7 @@ namespace elronex
                         for (int mg = 1; mg < 100; mg++)
                         {
                             path = pth + @"\mag_" + mg.ToString("00") + @"\MGZ_" + mg.ToString("00") + ".DBC";
-                            if (System.IO.File.Exists(path))
+                            if (File.Exists(path))
                             {
                                 Console.Write("\nMagazyn nr: " + mg.ToString());
                                 // Remembers each warehouse found, up to 99, for the totals printed
@@ -1723,7 +1723,7 @@ namespace elronex
                         for (int mg = 1; mg < 100; mg++)
                         {
                             path = pth + @"\mag_" + mg.ToString("00") + @"\MGZ_" + mg.ToString("00") + ".DBC";
-                            if (System.IO.File.Exists(path))
+                            if (File.Exists(path))
                             {
                                 // Each warehouse database is reopened for every year from the year
                                 // of pocz_historii to the current one.
@@ -2258,7 +2258,7 @@ namespace elronex
                             n_mag = DateTime.Now.Year;
                             path = pth + @"\MGZ.DBC";
 
-                            if (System.IO.File.Exists(path))
+                            if (File.Exists(path))
                             {
                                 cn = new OleDbConnection("Provider=VFPOLEDB.1;Data Source=" + path);
                                 try { cn.Open(); }

@@ -14,9 +14,9 @@ namespace elronex
         {
             string path;
             string dir_conv = @"c:\obvavan"; // destination
-            if (!System.IO.Directory.Exists(dir_conv)) return;
-            char cr = System.Convert.ToChar(13);  //CR
-            char lf = System.Convert.ToChar(10);  //LF
+            if (!Directory.Exists(dir_conv)) return;
+            char cr = Convert.ToChar(13);  //CR
+            char lf = Convert.ToChar(10);  //LF
             string line_sep = cr.ToString() + lf.ToString(); // linia podzialu vbCrLf
             path = dir_conv + @"\transfer_info.txt";
             if (!File.Exists(path))
