@@ -170,7 +170,7 @@ namespace elronex
                         string tres = dr1["opis"].ToString().Replace("'", "`").Replace(@"\", "/").Trim();
                         string ikom = dr1["info"].ToString().Replace("'", "`").Replace(@"\", "/").Trim();
                         int prio = Convert.ToInt32(dr1["priorytet"]);
-                        int intt = Convert.ToInt32(dr1["kontrahent"]);
+                        int kontrahent = Convert.ToInt32(dr1["kontrahent"]);
                         string stat_handl = dr1["stat_handl"].ToString();
                         string karta_tech = dr1["karta_tech"].ToString().Replace("'", "`").Replace(@"\", "/").Trim();
                         string numer_zlec = dr1["num_zam"].ToString().Replace("'", "`").Replace(@"\", "/").Trim();
@@ -195,7 +195,7 @@ namespace elronex
                         sql_cmd.Parameters.AddWithValue(prm + "status", sts);
                         sql_cmd.Parameters.AddWithValue(prm + "stat_handl", stat_handl);
                         sql_cmd.Parameters.AddWithValue(prm + "karta_tech", karta_tech);
-                        sql_cmd.Parameters.AddWithValue(prm + "kontrahent", intt);
+                        sql_cmd.Parameters.AddWithValue(prm + "kontrahent", kontrahent);
                         sql_cmd.Parameters.AddWithValue(prm + "komentarz", ikom);
                         // A progress dot is printed every 10 rows.
                         if (i % 10 == 0) Console.Write(".");
@@ -472,66 +472,66 @@ namespace elronex
                         // only skips, so the last batch can be shorter.
                         for (int i = 0; i < trn_cnt; i++)
                         {
-                            int ilij = j + i;
+                            int ic = j + i;
                             // This is continue, not break, so the iterations past the last row do
                             // nothing and add no text or parameters.
-                            if (ilij >= my_recs) continue;
-                            DataRow my_row = my_dt.Rows[ilij];
+                            if (ic >= my_recs) continue;
+                            DataRow my_row = my_dt.Rows[ic];
                             // If data_rej cannot be converted, the date stays DateTime.MinValue
                             // before it is combined with the time by ask_tm.
-                            DateTime my_data = DateTime.MinValue; try { my_data = Convert.ToDateTime(my_dt.Rows[ilij]["data_rej"]); }
+                            DateTime my_data = DateTime.MinValue; try { my_data = Convert.ToDateTime(my_dt.Rows[ic]["data_rej"]); }
                             catch { }
-                            string my_time = my_dt.Rows[ilij]["godzina"].ToString().Trim().Replace("'", "`").Replace(@"\", "/");
+                            string my_time = my_dt.Rows[ic]["godzina"].ToString().Trim().Replace("'", "`").Replace(@"\", "/");
                             data_rej1 = ask_tm(my_data, my_time);
-                            int olddoc = Convert.ToInt32(my_dt.Rows[ilij]["num_ewid"]);
+                            int olddoc = Convert.ToInt32(my_dt.Rows[ic]["num_ewid"]);
                             // An unreadable issue date stays DateTime.MinValue. The period fields
                             // below then get year 1, month 1.
-                            data_wyst = DateTime.MinValue; try { data_wyst = Convert.ToDateTime(my_dt.Rows[ilij]["data"]); }
+                            data_wyst = DateTime.MinValue; try { data_wyst = Convert.ToDateTime(my_dt.Rows[ic]["data"]); }
                             catch { }
                             // data_v is always the issue date.
                             data_rej = data_wyst;
-                            fa_a = Convert.ToInt32(my_dt.Rows[ilij]["faktura"]);
+                            fa_a = Convert.ToInt32(my_dt.Rows[ic]["faktura"]);
                             // Convert.ToInt16 throws for a year outside the short range, which
                             // aborts the whole run because this line is not inside a try.
-                            fa_a1 = Convert.ToInt16(my_dt.Rows[ilij]["rok"]);
-                            nr_zam = my_dt.Rows[ilij]["opis"].ToString();
-                            nr_nresp = my_dt.Rows[ilij]["opis_dod"].ToString();
-                            rod_fak = my_dt.Rows[ilij]["rodzaj"].ToString();
-                            cw_wart = Convert.ToDecimal(my_dt.Rows[ilij]["wartosc"]);
-                            nab_netto23 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_23"]);
-                            nab_netto22 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_22"]);
-                            nab_netto8 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_8"]);
-                            nab_netto7 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_7"]);
-                            nab_netto0 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_0"]);
-                            nab_zw = Convert.ToDecimal(my_dt.Rows[ilij]["netto_zw"]);
-                            nab_np = Convert.ToDecimal(my_dt.Rows[ilij]["netto_np"]);
-                            decimal vat = Convert.ToDecimal(my_dt.Rows[ilij]["vat_23"]);
-                            decimal vat22 = Convert.ToDecimal(my_dt.Rows[ilij]["vat_22"]);
-                            decimal vat8 = Convert.ToDecimal(my_dt.Rows[ilij]["vat_8"]);
-                            decimal vat7 = Convert.ToDecimal(my_dt.Rows[ilij]["vat_7"]);
+                            fa_a1 = Convert.ToInt16(my_dt.Rows[ic]["rok"]);
+                            nr_zam = my_dt.Rows[ic]["opis"].ToString();
+                            nr_nresp = my_dt.Rows[ic]["opis_dod"].ToString();
+                            rod_fak = my_dt.Rows[ic]["rodzaj"].ToString();
+                            cw_wart = Convert.ToDecimal(my_dt.Rows[ic]["wartosc"]);
+                            nab_netto23 = Convert.ToDecimal(my_dt.Rows[ic]["netto_23"]);
+                            nab_netto22 = Convert.ToDecimal(my_dt.Rows[ic]["netto_22"]);
+                            nab_netto8 = Convert.ToDecimal(my_dt.Rows[ic]["netto_8"]);
+                            nab_netto7 = Convert.ToDecimal(my_dt.Rows[ic]["netto_7"]);
+                            nab_netto0 = Convert.ToDecimal(my_dt.Rows[ic]["netto_0"]);
+                            nab_zw = Convert.ToDecimal(my_dt.Rows[ic]["netto_zw"]);
+                            nab_np = Convert.ToDecimal(my_dt.Rows[ic]["netto_np"]);
+                            decimal vat = Convert.ToDecimal(my_dt.Rows[ic]["vat_23"]);
+                            decimal vat22 = Convert.ToDecimal(my_dt.Rows[ic]["vat_22"]);
+                            decimal vat8 = Convert.ToDecimal(my_dt.Rows[ic]["vat_8"]);
+                            decimal vat7 = Convert.ToDecimal(my_dt.Rows[ic]["vat_7"]);
                             decimal vat0 = 0;
                             // The 0 % bucket has no VAT column, so vat0 adds nothing. The total is
                             // the sum of the 23, 22, 8 and 7 % VAT columns.
                             cw_vat = vat + vat22 + vat8 + vat7 + vat0;
-                            nab_netto23 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_23"]);
-                            nab_netto22 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_22"]);
-                            nab_netto8 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_8"]);
-                            nab_netto7 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_7"]);
-                            nab_netto0 = Convert.ToDecimal(my_dt.Rows[ilij]["netto_0"]);
-                            nab_zw = Convert.ToDecimal(my_dt.Rows[ilij]["netto_zw"]);
-                            nab_np = Convert.ToDecimal(my_dt.Rows[ilij]["netto_np"]);
-                            decimal vat_23 = Convert.ToDecimal(my_dt.Rows[ilij]["vat_23"]);
-                            decimal vat_22 = Convert.ToDecimal(my_dt.Rows[ilij]["vat_22"]);
-                            decimal vat_8 = Convert.ToDecimal(my_dt.Rows[ilij]["vat_8"]);
-                            decimal vat_7 = Convert.ToDecimal(my_dt.Rows[ilij]["vat_7"]);
+                            nab_netto23 = Convert.ToDecimal(my_dt.Rows[ic]["netto_23"]);
+                            nab_netto22 = Convert.ToDecimal(my_dt.Rows[ic]["netto_22"]);
+                            nab_netto8 = Convert.ToDecimal(my_dt.Rows[ic]["netto_8"]);
+                            nab_netto7 = Convert.ToDecimal(my_dt.Rows[ic]["netto_7"]);
+                            nab_netto0 = Convert.ToDecimal(my_dt.Rows[ic]["netto_0"]);
+                            nab_zw = Convert.ToDecimal(my_dt.Rows[ic]["netto_zw"]);
+                            nab_np = Convert.ToDecimal(my_dt.Rows[ic]["netto_np"]);
+                            decimal vat_23 = Convert.ToDecimal(my_dt.Rows[ic]["vat_23"]);
+                            decimal vat_22 = Convert.ToDecimal(my_dt.Rows[ic]["vat_22"]);
+                            decimal vat_8 = Convert.ToDecimal(my_dt.Rows[ic]["vat_8"]);
+                            decimal vat_7 = Convert.ToDecimal(my_dt.Rows[ic]["vat_7"]);
                             decimal vat_0 = 0;
                             // This is the same sum as cw_vat, built from the same columns. One
                             // goes to vat and the other to vat_pln.
                             jedn_vat = vat_23 + vat_22 + vat_8 + vat_7 + vat_0;
-                            nabywca = Convert.ToInt32(my_dt.Rows[ilij]["odbiorca"]);
-                            platnik = Convert.ToInt32(my_dt.Rows[ilij]["platnik"]);
-                            kat_cent = Convert.ToInt32(my_dt.Rows[ilij]["kart_cent"]);
-                            string my_sort_nab = my_dt.Rows[ilij]["kartoteka"].ToString();
+                            nabywca = Convert.ToInt32(my_dt.Rows[ic]["odbiorca"]);
+                            platnik = Convert.ToInt32(my_dt.Rows[ic]["platnik"]);
+                            kat_cent = Convert.ToInt32(my_dt.Rows[ic]["kart_cent"]);
+                            string my_sort_nab = my_dt.Rows[ic]["kartoteka"].ToString();
                             // For kartoteka "L", kart_cent replaces both the recipient and the
                             // payer taken from the row.
                             if (my_sort_nab == "L") { nabywca = kat_cent; platnik = kat_cent; }
@@ -539,47 +539,47 @@ namespace elronex
                             // PadRight(1) makes the string at least one character long, so
                             // Substring(0, 1) below cannot throw on an empty value. An empty
                             // platnosc gives a single space.
-                            paid = my_dt.Rows[ilij]["platnosc"].ToString().PadRight(1);
-                            data_twa = Convert.ToDateTime(my_dt.Rows[ilij]["termin"]);
-                            cw_wal = Convert.ToDecimal(my_dt.Rows[ilij]["wart_t"]);
+                            paid = my_dt.Rows[ic]["platnosc"].ToString().PadRight(1);
+                            data_twa = Convert.ToDateTime(my_dt.Rows[ic]["termin"]);
+                            cw_wal = Convert.ToDecimal(my_dt.Rows[ic]["wart_t"]);
                             // polskie złotówki
-                            waluta = my_dt.Rows[ilij]["waluta"].ToString();
+                            waluta = my_dt.Rows[ic]["waluta"].ToString();
                             // Any code that is not three characters long, including an empty one,
                             // is stored as PLN.
                             if (waluta.Length != 3) waluta = "PLN";
-                            cw_kurs = Convert.ToDecimal(my_dt.Rows[ilij]["kurs"]);
+                            cw_kurs = Convert.ToDecimal(my_dt.Rows[ic]["kurs"]);
                             // A zero rate is stored as 1, so converting by the rate never
                             // multiplies by zero.
                             if (cw_kurs == 0) cw_kurs = 1;
-                            cw_tabw = my_dt.Rows[ilij]["tab_num"].ToString();
+                            cw_tabw = my_dt.Rows[ic]["tab_num"].ToString();
                             data_tabw = data_wyst;
                             // The exchange table date is read only for foreign currency.
                             // Otherwise, or when tab_dat cannot be converted, it stays equal to
                             // the issue date.
                             if (waluta != "PLN" && waluta.Length == 3)
-                                try { data_tabw = Convert.ToDateTime(my_dt.Rows[ilij]["tab_dat"]); }
+                                try { data_tabw = Convert.ToDateTime(my_dt.Rows[ic]["tab_dat"]); }
                                 catch { }
                             nag_stop = "";
                             nag_gora = "";
-                            oddz = Convert.ToInt16(my_dt.Rows[ilij]["oddzial"]);
+                            oddz = Convert.ToInt16(my_dt.Rows[ic]["oddzial"]);
                             // The amount paid stored is zaplacono plus doplata.
-                            decimal zapl = Convert.ToDecimal(my_dt.Rows[ilij]["zaplacono"]) + Convert.ToDecimal(my_dt.Rows[ilij]["doplata"]);
-                            DateTime zap_dnia = Convert.ToDateTime(my_dt.Rows[ilij]["dnia"]);
-                            string user = my_dt.Rows[ilij]["sprzedawca"].ToString();
+                            decimal zapl = Convert.ToDecimal(my_dt.Rows[ic]["zaplacono"]) + Convert.ToDecimal(my_dt.Rows[ic]["doplata"]);
+                            DateTime zap_dnia = Convert.ToDateTime(my_dt.Rows[ic]["dnia"]);
+                            string user = my_dt.Rows[ic]["sprzedawca"].ToString();
                             string kod_sprz = "";
                             string kod_kraj = "PL";
                             //uwagi
-                            string my_uw = my_dt.Rows[ilij]["uwaga_1"].ToString().Trim() +
+                            string my_uw = my_dt.Rows[ic]["uwaga_1"].ToString().Trim() +
                                 Environment.NewLine +
-                                my_dt.Rows[ilij]["uwaga_2"].ToString().Trim() +
+                                my_dt.Rows[ic]["uwaga_2"].ToString().Trim() +
                                 Environment.NewLine +
-                                my_dt.Rows[ilij]["uwaga_3"].ToString().Trim() +
+                                my_dt.Rows[ic]["uwaga_3"].ToString().Trim() +
                                 Environment.NewLine +
-                                my_dt.Rows[ilij]["uwaga_4"].ToString().Trim() +
+                                my_dt.Rows[ic]["uwaga_4"].ToString().Trim() +
                                 Environment.NewLine +
-                                my_dt.Rows[ilij]["uwaga_5"].ToString().Trim();
-                            string my_tresc = my_dt.Rows[ilij]["opis_1"].ToString().Trim() + Environment.NewLine
-                                + my_dt.Rows[ilij]["opis_2"].ToString().Trim();
+                                my_dt.Rows[ic]["uwaga_5"].ToString().Trim();
+                            string my_tresc = my_dt.Rows[ic]["opis_1"].ToString().Trim() + Environment.NewLine
+                                + my_dt.Rows[ic]["opis_2"].ToString().Trim();
                             // The rate is taken from the first non-zero net bucket in the order
                             // 22, 8, 7, 0, exempt (-1), not applicable (-2). If none of them is
                             // non-zero it stays 23. Example: netto_22 = 0 and netto_8 = 150 give
@@ -642,7 +642,7 @@ namespace elronex
                             // batch. It is left off at the last slot of a batch and at the last
                             // row of the table. With 250 rows, slot 49 of the third batch (row
                             // 249) gets no comma, so the VALUES list stays well formed.
-                            if (i < (trn_cnt - 1) && ilij < (my_recs - 1))
+                            if (i < (trn_cnt - 1) && ic < (my_recs - 1))
                                 form_sql += ", ";
                         }
                         // The statement text holds only placeholders, so the line logged on
