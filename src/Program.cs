@@ -89,7 +89,7 @@ namespace elronex
 
             // With no arguments and no options file there is nothing to show or run. Any
             // arguments, even the wrong number, go on to the checks below.
-            if (!(lpr != 0 || File.Exists(xml_prs)))
+            if (lpr == 0 && !File.Exists(xml_prs))
             {
                 string sc = "";
                 Console.WriteLine("Nie zdefiniowano parametrów transferu, wymagane parametry:\n");
@@ -453,7 +453,7 @@ namespace elronex
 
             // A connection that fails to open is logged and ends the run before any database check
             // or transfer.
-            if (cn.State.ToString() != "Open")
+            if (cn.State != ConnectionState.Open)
             {
                 Console.WriteLine();
                 Console.WriteLine("Wciśnij ENTER żeby zamknąć program...");
